@@ -1,0 +1,360 @@
+using QUATEVIA.API.PP.COMMUN;
+using Outcomes;
+using Records;
+using Records.Episode;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using w4xA6ZeqYEp1tLYRbw;
+
+namespace QUATEVIA.API.Joins
+{
+    partial class HadExportControl
+    {
+	    /// <summary>
+	    /// Pairs each stay row with every stock entry that has an equal key. A row with no matching
+	    /// entry yields nothing, and a row matching several entries yields several pairs.
+	    /// </summary>
+	    private void AddPeriodMatches()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var entries = this.stockEntries;
+			    // Delegates are built once and cached in fields, so repeated runs reuse them
+			    // instead of allocating new ones.
+			    if (this.productRowStockCountNine == null)
+			    {
+				    this.productRowStockCountNine = new Func<StayRecord, int>(GetSequenceForActiveDate);
+			    }
+			    if (this.stockEntryCountNine == null)
+			    {
+				    this.stockEntryCountNine = new Func<StockEntry, int>(GetQuantityForActiveDate);
+			    }
+			    if (this.productStockJoinTen == null)
+			    {
+				    this.productStockJoinTen = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateSameDayPair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowStockCountNine, this.stockEntryCountNine, this.productStockJoinTen);
+			    if (this.productStockJoinFilterTen == null)
+			    {
+				    this.productStockJoinFilterTen = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsSameDayTransfer);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productStockJoinFilterTen);
+			    if (this.productStockJoinProjectionTen == null)
+			    {
+				    this.productStockJoinProjectionTen = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildSameDayRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productStockJoinProjectionTen);
+			    // The join, filter and projection are lazy and only run here. The lists are read
+			    // at this point, and findings added before an exception stay in invoiceLines.
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    /// <summary>
+	    /// Groups stay rows by a composite key and reports the groups that HasMultipleItems keeps,
+	    /// one finding per group, not per row.
+	    /// </summary>
+	    private void AddGroupCountIssues()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    if (this.productStockGroupKey == null)
+			    {
+				    this.productStockGroupKey = new Func<StayRecord, CompositeKey<int, int>>(BuildGroupKey);
+			    }
+			    // Groups come out in order of their key's first occurrence in productRows.
+			    var groups = System.Linq.Enumerable.GroupBy(rows, this.productStockGroupKey);
+			    if (this.productStockGroupProjection == null)
+			    {
+				    this.productStockGroupProjection = new Func<System.Linq.IGrouping<CompositeKey<int, int>, StayRecord>, GroupCount<System.Linq.IGrouping<CompositeKey<int, int>, StayRecord>, int>>(BuildGroupWithCount);
+			    }
+			    var counted = System.Linq.Enumerable.Select(groups, this.productStockGroupProjection);
+			    if (this.productStockGroupFilter == null)
+			    {
+				    this.productStockGroupFilter = new Func<GroupCount<System.Linq.IGrouping<CompositeKey<int, int>, StayRecord>, int>, bool>(HasMultipleItems);
+			    }
+			    var duplicates = System.Linq.Enumerable.Where(counted, this.productStockGroupFilter);
+			    if (this.productStockGroupTitle == null)
+			    {
+				    this.productStockGroupTitle = new Func<GroupCount<System.Linq.IGrouping<CompositeKey<int, int>, StayRecord>, int>, HeaderRecord>(BuildGroupedItemRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(duplicates, this.productStockGroupTitle);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    private void AddSessionMatches()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var entries = this.stockEntries;
+			    if (this.productRowGroupCount == null)
+			    {
+				    this.productRowGroupCount = new Func<StayRecord, int>(GetSequenceForSameDay);
+			    }
+			    if (this.stockEntryGroupCount == null)
+			    {
+				    this.stockEntryGroupCount = new Func<StockEntry, int>(GetQuantityForSameDay);
+			    }
+			    if (this.productStockGroupJoin == null)
+			    {
+				    this.productStockGroupJoin = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateCompletedDatePair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupCount, this.stockEntryGroupCount, this.productStockGroupJoin);
+			    if (this.productStockGroupJoinFilter == null)
+			    {
+				    this.productStockGroupJoinFilter = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsCompletedWithMatchingDate);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilter);
+			    if (this.productStockGroupJoinProjection == null)
+			    {
+				    this.productStockGroupJoinProjection = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildCompletedDateRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjection);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    private void AddRoomMatches()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var entries = this.stockEntries;
+			    if (this.productRowGroupTotal == null)
+			    {
+				    this.productRowGroupTotal = new Func<StayRecord, int>(GetSequenceForCompleted);
+			    }
+			    if (this.stockEntryGroupTotal == null)
+			    {
+				    this.stockEntryGroupTotal = new Func<StockEntry, int>(GetQuantityForCompleted);
+			    }
+			    if (this.productStockGroupJoinTwo == null)
+			    {
+				    this.productStockGroupJoinTwo = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateBlankLabelPair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupTotal, this.stockEntryGroupTotal, this.productStockGroupJoinTwo);
+			    if (this.productStockGroupJoinFilterTwo == null)
+			    {
+				    this.productStockGroupJoinFilterTwo = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsBlankLabelOnDate);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilterTwo);
+			    if (this.productStockGroupJoinProjectionTwo == null)
+			    {
+				    this.productStockGroupJoinProjectionTwo = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildBlankLabelRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionTwo);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    /// <summary>
+	    /// Walks productRows in their stored order and checks each Sequence for continuity. Age
+	    /// holds a group number (Age/10000) and an index inside the group (Age%10000), so Age 20003
+	    /// is group 2, index 3. Each break in the chain adds one finding for that row.
+	    /// </summary>
+	    private void AddScheduleGapIssues()
+	    {
+		    bool isFirstOfSequence = true;
+		    try
+		    {
+			    // The -999 sentinels make the first row always take the reset branch, provided no
+			    // Sequence equals -999.
+			    int currentSequence = -999, currentGroup = -999;
+			    DateTime expectedStart = Utils.DATE_DEB_DEFAUT, groupEnd = Utils.DATE_FIN_DEFAUT;
+			    int expectedIndex = -999;
+			    DateTime expectedActStart = Utils.DATE_DEB_DEFAUT, previousActEnd = Utils.DATE_FIN_DEFAUT;
+			    // Rows must arrive grouped by Sequence and ordered by Age. Otherwise one Sequence
+			    // is reset several times and the continuity checks compare unrelated rows.
+			    foreach (var row in this.productRows)
+			    {
+				    // On a new Sequence, all expectations are taken from its first row, so that
+				    // row is never reported by the checks below.
+				    if(row.Sequence != currentSequence)
+				    {
+					    isFirstOfSequence=true;
+					    currentSequence=row.Sequence;
+					    currentGroup=row.Age/10000;
+					    expectedStart=row.StartDate;
+					    groupEnd=row.EndDate;
+					    expectedIndex=row.Age%10000;
+					    expectedActStart=row.ActStartDate;
+					    previousActEnd=row.ActEndDate;
+				    }
+				    // Group change inside the same Sequence. The previous group is closed before
+				    // the new one is checked.
+				    if(row.Age/10000!=currentGroup)
+				    {
+					    // The last act of the closed group must end exactly on that group's
+					    // EndDate.
+					    if(previousActEnd!=groupEnd)
+					    {
+						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(504)});
+					    }
+					    // Groups are expected to step by one. After group 1 the next row must be
+					    // group 2, or finding 516 is added.
+					    currentGroup++;
+					    expectedIndex=1;
+					    // A group must start the day after the previous group ends. If the
+					    // previous group ends on 10 Jan, the next one must start on 11 Jan.
+					    expectedStart=groupEnd.AddDays(1);
+					    // The group and start-date checks apply only when the closed group was
+					    // group 1 or higher. A change away from group 0 skips them.
+					    if(currentGroup > 1)
+					    {
+						    if(row.Age/10000!=currentGroup)
+						    {
+							    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(516)});
+						    }
+						    if(row.StartDate!=expectedStart)
+						    {
+							    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(528)});
+						    }
+					    }
+					    groupEnd=row.EndDate;
+				    }
+				    // Computed for every row. On a Sequence's first row, previousActEnd is that
+				    // row's own end, but the check below is skipped for it.
+				    expectedActStart=previousActEnd.AddDays(1);
+				    if(!isFirstOfSequence)
+				    {
+					    // Indexes must run without gaps: the first row's own index, then +1 per
+					    // row, restarting at 1 in each new group.
+					    if(row.Age%10000!=expectedIndex)
+					    {
+						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(540)});
+					    }
+					    // Each act must start the day after the previous row's act ended, also
+					    // across a group change.
+					    if(row.ActStartDate!=expectedActStart)
+					    {
+						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(552)});
+					    }
+				    }
+				    expectedIndex++;
+				    previousActEnd=row.ActEndDate;
+				    isFirstOfSequence=false;
+			    }
+		    }
+		    catch { throw; }
+	    }
+
+	    private void AddTeacherMatches()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var entries = this.stockEntries;
+			    if (this.productRowGroupSum == null)
+			    {
+				    this.productRowGroupSum = new Func<StayRecord, int>(GetSequenceForBlankLabel);
+			    }
+			    if (this.stockEntryGroupSum == null)
+			    {
+				    this.stockEntryGroupSum = new Func<StockEntry, int>(GetQuantityForBlankLabel);
+			    }
+			    if (this.productStockGroupJoinThree == null)
+			    {
+				    this.productStockGroupJoinThree = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateTeacherPair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupSum, this.stockEntryGroupSum, this.productStockGroupJoinThree);
+			    if (this.productStockGroupJoinFilterThree == null)
+			    {
+				    this.productStockGroupJoinFilterThree = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsTeacherMismatch);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilterThree);
+			    if (this.productStockGroupJoinProjectionThree == null)
+			    {
+				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildTeacherRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionThree);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    /// <summary>
+	    /// Same join pattern as the stock checks, but against the episode records in shipmentItems.
+	    /// Stay rows whose key matches no episode are not reported here.
+	    /// </summary>
+	    private void AddSlotMatches()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var items = this.shipmentItems;
+			    if (this.productRowGroupMax == null)
+			    {
+				    this.productRowGroupMax = new Func<StayRecord, int>(GetSequenceForSlot);
+			    }
+			    if (this.shipmentItemKeySelector == null)
+			    {
+				    this.shipmentItemKeySelector = new Func<EpisodeRecord, int>(GetEpisodeSequenceForSlot);
+			    }
+			    if (this.productShipmentJoinSelector == null)
+			    {
+				    this.productShipmentJoinSelector = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(CreateSlotPair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, items, this.productRowGroupMax, this.shipmentItemKeySelector, this.productShipmentJoinSelector);
+			    if (this.productShipmentJoinFilter == null)
+			    {
+				    this.productShipmentJoinFilter = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(IsSlotMismatch);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productShipmentJoinFilter);
+			    if (this.productShipmentJoinProjection == null)
+			    {
+				    this.productShipmentJoinProjection = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildSlotRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjection);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+
+	    /// <summary>
+	    /// Second episode join with its own key, filter and projection. A row can therefore be
+	    /// reported both here and by AddSlotMatches.
+	    /// </summary>
+	    private void AddSlotFilterIssues()
+	    {
+		    try
+		    {
+			    var rows = this.productRows;
+			    var items = this.shipmentItems;
+			    if (this.productRowShipmentCount == null)
+			    {
+				    this.productRowShipmentCount = new Func<StayRecord, int>(GetSequenceForSlotFilter);
+			    }
+			    if (this.shipmentItemKeySelectorTwo == null)
+			    {
+				    this.shipmentItemKeySelectorTwo = new Func<EpisodeRecord, int>(GetEpisodeSequenceForSlotFilter);
+			    }
+			    if (this.productShipmentJoinTwo == null)
+			    {
+				    this.productShipmentJoinTwo = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(CreateSlotFilterPair);
+			    }
+			    var joined = System.Linq.Enumerable.Join(rows, items, this.productRowShipmentCount, this.shipmentItemKeySelectorTwo, this.productShipmentJoinTwo);
+			    if (this.productShipmentJoinFilterTwo == null)
+			    {
+				    this.productShipmentJoinFilterTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(IsSlotFilterIssue);
+			    }
+			    var matches = System.Linq.Enumerable.Where(joined, this.productShipmentJoinFilterTwo);
+			    if (this.productShipmentJoinProjectionTwo == null)
+			    {
+				    this.productShipmentJoinProjectionTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildSlotFilterRecord);
+			    }
+			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjectionTwo);
+			    this.invoiceLines.AddRange(records);
+		    }
+		    catch { throw; }
+	    }
+    }
+}

@@ -1,0 +1,173 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Movements;
+using Records.Act;
+using Records.Extension;
+using Records.Procedure;
+using Records.Reimbursement;
+using Records.Supplement;
+using Records.Transfer;
+
+namespace QUATEVIA.API.Joins
+{
+    public partial class HadController : IHadController
+    {
+        public string Finess
+        {
+            get { return labelText; }
+            set { labelText = value; }
+        }
+
+        public int Period
+        {
+            get { return pageIndex; }
+            set { pageIndex = value; }
+        }
+
+        public int Year
+        {
+            get { return pageSize; }
+            set { pageSize = value; }
+        }
+
+        public bool IsInitialized
+        {
+            get { return isActive; }
+            set { isActive = value; }
+        }
+
+        public string RapssFile
+        {
+            get { return filter; }
+            set { filter = value; }
+        }
+
+        public string TraFile
+        {
+            get { return sortKey; }
+            set { sortKey = value; }
+        }
+
+        public string AnoFile
+        {
+            get { return region; }
+            set { region = value; }
+        }
+
+        public string LegFile
+        {
+            get { return code; }
+            set { code = value; }
+        }
+
+        public string ResultFile
+        {
+            get { return owner; }
+            set { owner = value; }
+        }
+
+        private void BuildRecords()
+        {
+            ReimbursementRecord[] source = items;
+            // One maximum per primary key. Each item is then joined back to its group's maximum,
+            // so only items that pass IsSequenceEnd become summaries.
+            var groupMaxima = source.GroupBy(item => ReadPrimaryKey(item))
+                .Select(group => BuildGroupMax(group));
+            ReimbursementRecord[] allItems = items;
+            // An inner join: an item whose group key matches no maximum is dropped without error.
+            var summaries = allItems
+                .Join(groupMaxima, item => ReadGroupKey(item), max => ReadGroupMax(max),
+                    (item, max) => PairWithSequence(item, max))
+                .Where(pair => IsSequenceEnd(pair))
+                .Select(pair => ToSummary(pair));
+            ProcedureRecord[] entries = columns;
+            var records = summaries
+                .Join(entries, summary => ReadSummaryId(summary), entry => ReadEntryBd(entry),
+                    (summary, entry) => PairWithEntry(summary, entry))
+                .Where(pair => IsSequenceOfSub(pair))
+                .Select(pair => BuildSequenceRecord(pair));
+
+            // The queries are deferred. ToArray runs them here against the current items and
+            // columns arrays.
+            diagnosisRecords = records.ToArray();
+        }
+
+        private void BuildSecondaryRecords()
+        {
+            ProcedureRecord[] source = columns;
+            var codeGroups = source.GroupBy(entry => EntryKeyPair(entry))
+                .Select(group => BuildCodeGroup(group));
+            ProcedureRecord[] allEntries = columns;
+            var flatRecords = allEntries
+                .Join(codeGroups, entry => ReadEntryBdKey(entry), codeGroup => ReadNameGroupEnt(codeGroup),
+                    (entry, codeGroup) => PairWithNameGroup(entry, codeGroup))
+                .Where(pair => IsNameGroupMatch(pair))
+                .Select(pair => ToFlatRecord(pair));
+            ReimbursementRecord[] allItems = items;
+            var results = flatRecords
+                .Join(allItems, flat => ReadFlatEnt(flat), item => ReadFirstAdSp(item),
+                    (flat, item) => PairWithFlat(flat, item))
+                .Where(pair => IsFlatSousSeqMatch(pair))
+                .Select(pair => BuildResultRecord(pair));
+
+            forms = results.ToArray();
+        }
+
+        private void LoadOrderedRows()
+        {
+            ReimbursementRecord[] allItems = items;
+            ProcedureRecord[] allEntries = columns;
+
+            var combined = allItems
+                .Join(allEntries, item => ReadAdSpKey(item), entry => ReadBd(entry),
+                    (item, entry) => PairWithK(item, entry))
+                .Where(pair => IsVnSjMatch(pair))
+                .Select(pair => BuildCombinedRecord(pair));
+
+            SummaryRecord[] summaries = chargeRecords;
+            var outputs = combined
+                .Join(summaries, record => ReadCombinedEnt(record), summary => ReadSummaryAo(summary),
+                    (record, summary) => BuildOutputRecord(record, summary));
+
+            // OrderBy is stable, so rows with equal K85 and AdSp keep their join order.
+            mainRecords = outputs
+                .OrderBy(output => ReadOutputK85(output))
+                .ThenBy(output => ReadOutputAdSp(output))
+                .ToArray();
+        }
+
+        private void ParseLegFile()
+        {
+            // Encoding.Default is the machine's ANSI code page, so accented text reads correctly
+            // only when the file was written in that code page.
+            string[] lines = File.ReadAllLines(LegFile, Encoding.Default);
+            var fileLines = lines.Select(line => SplitLine(line));
+            foreach (var fileLine in fileLines)
+            {
+                // Fields sit after a 15-character prefix: sequence at 15–19, rank at 20–24, act
+                // code at 25–28, phase at 29–32. An ID shorter than 33 characters makes Substring
+                // throw, and a non-numeric sequence or rank makes Convert.ToInt32 throw.
+                int sequence = Convert.ToInt32(fileLine.ID.Substring(0 + 15, 5));
+                int rank = Convert.ToInt32(fileLine.ID.Substring(5 + 15, 5));
+                string actCode = fileLine.ID.Substring(10 + 15, 4);
+                string phase = fileLine.ID.Substring(14 + 15, 4);
+
+                // Adds one ActRecord per note, each repeating the line's sequence, rank, code and
+                // phase. A line with no notes adds nothing.
+                foreach (var note in fileLine.LOF)
+                {
+                    invoices.Add(new ActRecord
+                    {
+                        Sequence = sequence,
+                        Rank = rank,
+                        Code = actCode,
+                        Phase = phase,
+                        Note = note.Trim()
+                    });
+                }
+            }
+        }
+    }
+}

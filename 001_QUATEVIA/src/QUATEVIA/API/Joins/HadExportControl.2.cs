@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.IO;
+using Dossiers;
+using Procedures;
+using Movements;
+using Outcomes;
+using Records;
+using Records.Episode;
+using w4xA6ZeqYEp1tLYRbw;
+
+namespace QUATEVIA.API.Joins
+{
+    /// <summary>
+    /// DGF
+    /// </summary>
+    public partial class HadExportControl : IHadController
+    {
+
+        public string Finess { get { return pageTitle; } set { pageTitle = value; } }
+        public Int32 Period { get { return pageCount; } set { pageCount = value; } }
+        public Int32 Year { get { return pageLimit; } set { pageLimit = value; } }
+
+        public Boolean IsInitialized { get { return isPublished; } set { isPublished = value; } }
+
+        public String RapssFile { get { return author; } set { author = value; } }
+        public String TraFile { get { return category; } set { category = value; } }
+        public String AnoFile { get { return language; } set { language = value; } }
+        public String LegFile { get { return region; } set { region = value; } }
+        public String ResultFile { get { return sourceUrl; } set { sourceUrl = value; } }
+
+        private void BuildSummaries()
+        {
+            // Computes one maximum sequence per group. The join below keeps only the rows that
+            // match it.
+            IEnumerable<Pair<int, int>> t_max =
+                pageRecords
+                .GroupBy(SelectStayOrder)
+                .Select(MaxSequenceByGroup);
+
+            var t_rows =
+                pageRecords
+                .Join(t_max, SelectStayNumber, GetSequenceMax, PairEntryWithMax)
+                .Where(MatchesSequenceMax)
+                .Select(ToStayRow);
+
+            stockEntries =
+                t_rows
+                .Join(orderLines, GetStayRowKey, SelectSubStayId, PairStayRowWithDetail)
+                .Where(MatchesSubStay)
+                .Select(ToHadRecord)
+                .ToArray();
+        }
+
+        private void BuildTallies()
+        {
+            IEnumerable<GroupMaxRow<int, string, string>> t_groups =
+                orderLines
+                .GroupBy(ToDetailKey)
+                .Select(ToGroupMaxRow);
+
+            var t_stays =
+                orderLines
+                .Join(t_groups, SelectDetailId, GetGroupNumber, PairDetailWithGroup)
+                .Where(MatchesGroupKey)
+                .Select(ToStaySummary);
+
+            shipmentItems =
+                t_stays
+                .Join(pageRecords, GetStayNumber, GetUnitCode, PairStayWithMovement)
+                .Where(MatchesSequence)
+                .Select(ToHadRow)
+                .ToArray();
+        }
+
+        private void BuildOutcomes()
+        {
+            var t_rows =
+                pageRecords
+                .Join(orderLines, GetMovementUnit, GetLineIndex, PairMovementWithLine)
+                .Where(MatchesEntryDate)
+                .Select(ToWideRow);
+
+            // An inner join, so rows with no matching transfer are dropped. Sorting by stay and
+            // then sequence fixes the output order.
+            productRows =
+                t_rows
+                .Join(itemRecords, GetWideStayNumber, GetTransferOrder, ToStayDetail)
+                .OrderBy(GetStayDetailNumber)
+                .ThenBy(GetDetailSequence)
+                .ToArray();
+        }
+
+        private void LoadRecords()
+        {
+            string[] t_lines = File.ReadAllLines(LegFile, Encoding.Default);
+            IEnumerable<FileLine<string, string[]>> t_leg = t_lines.Select(SplitKeyValues);
+            foreach (FileLine<string, string[]> t_l in t_leg)
+            {
+                // The key must be at least 28 characters. Characters 15 to 19 give Kind and 20 to
+                // 27 give Version. A shorter key throws ArgumentOutOfRangeException, and
+                // non-digits throw FormatException.
+                int t_RSS = Convert.ToInt32(t_l.ID.Substring(15, 5));
+                int t_Qte = Convert.ToInt32(t_l.ID.Substring(20, 8));
+                foreach (string t_LOL in t_l.LOF)
+                {
+                    invoiceLines.Add(new HeaderRecord
+                    {
+                        Kind = t_RSS,
+                        Version = t_Qte,
+                        Title = t_LOL.Trim()
+                    });
+                }
+            }
+        }
+
+        private void Initialize()
+        {
+            // Runs on every call, including calls made after initialisation has finished.
+            BillingRecord.Reset();
+            if (!isPublished)
+            {
+                // Each cache is built only while it is still null, so arrays assigned beforehand
+                // are kept. The three raw arrays must be filled before the Build steps, which join
+                // them.
+                if (pageRecords == null)
+                {
+                    string[] t_tra = File.ReadAllLines(TraFile, Encoding.Default);
+                    // OfType drops null parser results along with any other type, so unparsed
+                    // lines are skipped.
+                    pageRecords = t_tra.Select(ParseMovement).OfType<BillingRecord>().ToArray();
+                }
+                if (itemRecords == null)
+                {
+                    string[] t_ano = File.ReadAllLines(AnoFile, Encoding.Default);
+                    itemRecords = t_ano.Select(ParseTransfer).OfType<SummaryRecord>().ToArray();
+                }
+                if (orderLines == null)
+                {
+                    string[] t_et = File.ReadAllLines(RapssFile, Encoding.Default);
+                    orderLines = t_et.Select(ParseStayLine).OfType<DiagnosisRecord>().ToArray();
+                }
+                if (stockEntries == null)
+                {
+                    BuildSummaries();
+                }
+                if (shipmentItems == null)
+                {
+                    BuildTallies();
+                }
+                if (productRows == null)
+                {
+                    BuildOutcomes();
+                }
+                if (invoiceLines == null)
+                {
+                    // LoadRecords appends to this list, so it must exist first.
+                    invoiceLines = new List<HeaderRecord>();
+                    LoadRecords();
+                }
+                // Set only after every step succeeds. If a file read throws, the next call retries
+                // and keeps the arrays already loaded.
+                isPublished = true;
+            }
+        }
+    }
+}

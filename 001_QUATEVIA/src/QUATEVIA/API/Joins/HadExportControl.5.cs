@@ -1,0 +1,342 @@
+#pragma warning disable CS0078,CS0219,CS0414,CS1591,CS0114,CS0108
+using System;
+using System.Linq;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+using Outcomes;
+using Records;
+using Records.Episode;
+using Dossiers;
+using Procedures;
+
+namespace QUATEVIA.API.Joins {
+	using b=System.Boolean;
+	using i32=System.Int32;
+	using S=System.String;
+	using DT=System.DateTime;
+
+    public partial class HadExportControl : IHadController {    
+			/// <summary>
+			/// Runs one stay/episode join and appends its matches to invoiceLines. Each call adds
+			/// rows again, so calling it twice duplicates output.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void AddRowsFromJoin1() {
+			try{
+				// Each delegate field is filled from its method group only while null, so later
+				// calls reuse the cached delegate instead of allocating a new one.
+				if (productRowShipmentTotal == null) {
+					productRowShipmentTotal = GetStayKeyThree;
+				}
+				if (shipmentItemTotal == null) {
+					shipmentItemTotal = GetEpisodeKeyThree;
+				}
+				if (productShipmentJoinThree == null) {
+					productShipmentJoinThree = PairStayEpisodeThree;
+				}
+				if (productShipmentJoinFilterThree == null) {
+					productShipmentJoinFilterThree = FilterStayEpisodeThree;
+				}
+				if (productShipmentJoinProjectionThree == null) {
+					productShipmentJoinProjectionThree = ProjectStayEpisodeThree;
+				}
+				// This is an inner join, so stays with no episode under the same key produce
+				// nothing, and a key shared by several episodes yields one pair per match. Nothing
+				// runs until AddRange enumerates it.
+				IEnumerable<HeaderRecord> t = productRows
+					.Join(shipmentItems, productRowShipmentTotal, shipmentItemTotal, productShipmentJoinThree)
+					.Where(productShipmentJoinFilterThree)
+					.Select(productShipmentJoinProjectionThree);
+				// The filter and projection run here, so an exception from a key selector or
+				// projection surfaces at this call.
+				invoiceLines.AddRange(t);
+			} catch {
+				throw;
+			}    
+			}
+        
+			/// <summary>
+			/// Same steps as AddRowsFromJoin1, using the fourth set of key, pair, filter and
+			/// projection delegates.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void AddRowsFromJoin2() {
+			try{
+				if (productRowShipmentMax == null) {
+					productRowShipmentMax = GetStayKeyFour;
+				}
+				if (shipmentItemMax == null) {
+					shipmentItemMax = GetEpisodeKeyFour;
+				}
+				if (productShipmentJoinFour == null) {
+					productShipmentJoinFour = PairStayEpisodeFour;
+				}
+				if (productShipmentJoinFilterFour == null) {
+					productShipmentJoinFilterFour = FilterStayEpisodeFour;
+				}
+				if (productShipmentJoinProjectionFour == null) {
+					productShipmentJoinProjectionFour = ProjectStayEpisodeFour;
+				}
+				IEnumerable<HeaderRecord> t = productRows
+					.Join(shipmentItems, productRowShipmentMax, shipmentItemMax, productShipmentJoinFour)
+					.Where(productShipmentJoinFilterFour)
+					.Select(productShipmentJoinProjectionFour);
+				invoiceLines.AddRange(t);
+			} catch {
+				throw;
+			}    
+			}
+        
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void AddRowsFromJoin3() {
+			try{
+				if (productRowShipmentMin == null) {
+					productRowShipmentMin = GetStayKeyFive;
+				}
+				if (shipmentItemMin == null) {
+					shipmentItemMin = GetEpisodeKeyFive;
+				}
+				if (productShipmentJoinFive == null) {
+					productShipmentJoinFive = PairStayEpisodeFive;
+				}
+				if (productShipmentJoinFilterFive == null) {
+					productShipmentJoinFilterFive = FilterStayEpisodeFive;
+				}
+				if (productShipmentJoinProjectionFive == null) {
+					productShipmentJoinProjectionFive = ProjectStayEpisodeFive;
+				}
+				IEnumerable<HeaderRecord> t = productRows
+					.Join(shipmentItems, productRowShipmentMin, shipmentItemMin, productShipmentJoinFive)
+					.Where(productShipmentJoinFilterFive)
+					.Select(productShipmentJoinProjectionFive);
+				invoiceLines.AddRange(t);
+			} catch {
+				throw;
+			}    
+			}
+        
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void AddRowsFromJoin4() {
+			try{
+				if (productRowShipmentAverage == null) {
+					productRowShipmentAverage = GetStayKeySix;
+				}
+				if (shipmentItemAverage == null) {
+					shipmentItemAverage = GetEpisodeKeySix;
+				}
+				if (productShipmentJoinSix == null) {
+					productShipmentJoinSix = PairStayEpisodeSix;
+				}
+				if (productShipmentJoinFilterSix == null) {
+					productShipmentJoinFilterSix = FilterStayEpisodeSix;
+				}
+				if (productShipmentJoinProjectionSix == null) {
+					productShipmentJoinProjectionSix = ProjectStayEpisodeSix;
+				}
+				IEnumerable<HeaderRecord> t = productRows
+					.Join(shipmentItems, productRowShipmentAverage, shipmentItemAverage, productShipmentJoinSix)
+					.Where(productShipmentJoinFilterSix)
+					.Select(productShipmentJoinProjectionSix);
+				invoiceLines.AddRange(t);
+			} catch {
+				throw;
+			}    
+			}
+        
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			private void AddRowsFromJoin5() {
+			try{
+				if (productRowShipmentSeven == null) {
+					productRowShipmentSeven = GetStayKeySeven;
+				}
+				if (shipmentItemSeven == null) {
+					shipmentItemSeven = GetEpisodeKeySeven;
+				}
+				if (productShipmentJoinSeven == null) {
+					productShipmentJoinSeven = PairStayEpisodeSeven;
+				}
+				if (productShipmentJoinFilterSeven == null) {
+					productShipmentJoinFilterSeven = FilterStayEpisodeSeven;
+				}
+				if (productShipmentJoinProjectionSeven == null) {
+					productShipmentJoinProjectionSeven = ProjectStayEpisodeSeven;
+				}
+				IEnumerable<HeaderRecord> t = productRows
+					.Join(shipmentItems, productRowShipmentSeven, shipmentItemSeven, productShipmentJoinSeven)
+					.Where(productShipmentJoinFilterSeven)
+					.Select(productShipmentJoinProjectionSeven);
+				invoiceLines.AddRange(t);
+			} catch {
+				throw;
+			}    
+			}
+			#region Main
+			/// <summary>
+			/// Steps depend on order: sources must be loaded before grouping, and groups built
+			/// before the joins that read them.
+			/// </summary>
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public void Process() {
+				try {
+                    Initialize();
+					LoadSources();
+					BuildGroups();
+					BuildJoins();
+					WriteOutput();
+				} catch {
+					throw;
+				} finally {
+					// These run on success and on failure, so every source and output list is null
+					// once Process returns or throws. Anything that reads them must run inside
+					// Process.
+					pageRecords   = null;
+					itemRecords = null;
+					orderLines  = null;
+					shipmentItems        = null;
+					stockEntries     = null;
+					productRows    = null;
+					invoiceLines    = null;
+				}
+			}
+
+			[MethodImpl(MethodImplOptions.NoInlining)]
+			public HadExportControl() {
+			   Tracer.Current.Line();
+			}      
+			#endregion
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 SelectStayOrder(BillingRecord a) {
+			return a.Quantity;
+		}    
+		
+		/// <summary>
+		/// Pairs the group key with the largest Count in the group. Keys 12 with Counts 1, 3, 2
+		/// give (12, 3). Max would throw on an empty sequence, but a GroupBy group always has at
+		/// least one element.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static Pair<i32, i32> MaxSequenceByGroup(IGrouping<i32, BillingRecord> g) {
+			if (pageRecordCodeSelector == null) {
+				pageRecordCodeSelector = SelectExitDate;
+			}
+			return new Pair<i32, i32>(g.Key, g.Max(pageRecordCodeSelector));
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 SelectStayNumber(BillingRecord a) {
+			return a.Quantity;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 GetSequenceMax(Pair<i32, i32> b) {
+			return b.NO_SEJ;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static JoinedPair<BillingRecord, Pair<i32, i32>> PairBillingWithMax(BillingRecord a, Pair<i32, i32> b) {
+			return new JoinedPair<BillingRecord, Pair<i32, i32>>(a, b);
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static b MatchesSequenceMax(JoinedPair<BillingRecord, Pair<i32, i32>> a) {
+			// Keeps only billing records whose Count equals their group's maximum. If several
+			// records tie on that maximum, all of them are kept.
+			return a.a.Count == a.b.NO_SEQ_SOUSEQ_MAX;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S > ToStayRow(JoinedPair<BillingRecord, Pair<i32, i32>> a) {
+			return new DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >(a.a.Key, a.a.Quantity, a.a.Count, a.a.Label, a.a.StartDate, a.a.BeginDate, a.a.Status, a.a.FinalDate, a.a.Mode, a.a.Flag);
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 GetStayRowKey(DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S > a) {
+			return a.NO_SEJ;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 SelectSubStayId(DiagnosisRecord a) {
+			return a.Sequence;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> PairStayRowWithDetail(DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S > a, DiagnosisRecord b) {
+			return new JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord>(a, b);
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static b MatchesSubStay(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
+			// The join matched on stay number only. This filter also requires the row's
+			// sub-sequence to equal the diagnosis Severity.
+			return a.a.NO_SEQ_SOUSEQ == a.b.Severity;
+		}    
+		
+		/// <summary>
+		/// Builds one export record per surviving pair. Only Type comes from the diagnosis; every
+		/// other field comes from the stay row.
+		/// </summary>
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static w4xA6ZeqYEp1tLYRbw.HadExportRecord ToHadRecord(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
+			w4xA6ZeqYEp1tLYRbw.HadExportRecord b = new w4xA6ZeqYEp1tLYRbw.HadExportRecord();
+			b.StayHadNumber = a.a.NO_SEJ_HAD;
+			b.StayNumber    = a.a.NO_SEJ;
+			b.SequenceNumber   = a.a.NO_SEQ_SOUSEQ;
+			b.PatientId      = a.a.IPP;
+			b.DiagnosisType     = a.b.Type;
+			b.BirthDate     = a.a.DAT_NAISS;
+			b.EntryDate      = a.a.DAT_ENT;
+			b.EntryMode = a.a.MODENT_PROV;
+			b.ExitDate      = a.a.DAT_SOR;
+			b.ExitMode     = a.a.MODSOR_DEST;
+			b.LastSubSequence      = a.a.DER_SOUS_SEQ;
+			return b;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 SelectExitDate(BillingRecord a) {
+			return a.Count;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static GroupKey2<i32, string> ToDetailKey(DiagnosisRecord a) {
+			return new GroupKey2<i32, string>(a.Sequence, a.MainCode);
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static GroupMaxRow<i32, string, string> ToGroupMaxRow(IGrouping<GroupKey2<i32, string>, DiagnosisRecord> g) {
+			if (orderLineLabelSelector == null) {
+				orderLineLabelSelector = GetSubSequence;
+			}
+			// The maximum is taken by string comparison, not numerically, so "10" ranks below "9".
+			return new GroupMaxRow<i32, string, string>(g.Key.NO_SEJ, g.Key.NO_SEQ, g.Max(orderLineLabelSelector));
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 SelectDetailId(DiagnosisRecord a) {
+			return a.Sequence;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static i32 GetGroupNumber(GroupMaxRow<i32, string, string> b) {
+			return b.NO_SEJ;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static JoinedPair<DiagnosisRecord, GroupMaxRow<i32, string, string>> PairDetailWithGroup(DiagnosisRecord a, GroupMaxRow<i32, string, string> b) {
+			return new JoinedPair<DiagnosisRecord, GroupMaxRow<i32, string, string>>(a, b);
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static b MatchesGroupKey(JoinedPair<DiagnosisRecord, GroupMaxRow<i32, string, string>> a) {
+			// The join matched on Sequence alone. This filter completes the key by requiring
+			// MainCode and LinkedCode to equal the group's code and its maximum, which keeps only
+			// the top entry of each group.
+			return a.a.MainCode == a.b.NO_SEQ && a.a.LinkedCode == a.b.SOUSEQ_MAX;
+		}    
+		
+		[MethodImpl(MethodImplOptions.NoInlining)]
+		private static HospitalStayRow<i32, S , i32, S , S , S , S , S > ToStaySummary(JoinedPair<DiagnosisRecord, GroupMaxRow<i32, string, string>> a) {
+			return new HospitalStayRow<i32, S , i32, S , S , S , S , S >(a.a.Sequence, a.a.MainCode, a.a.Severity, a.a.Month, a.a.Day, a.a.Period, a.a.Stamp, a.a.Tag);
+		}    
+	}
+}

@@ -1,0 +1,388 @@
+using System;
+using System.Linq;
+using System.Text;
+using QUATEVIA.API.PP.PassageEau;
+using QUATEVIA.API.PP.Reservoir;
+using QUATEVIA.API.PP.API.TemporisationComporteee;
+using QUATEVIA.API.PP.COMMUN;
+using QUATEVIA.API.PP.ClasseImplementee;
+using Outcomes;
+using Records;
+using w4xA6ZeqYEp1tLYRbw;
+
+
+namespace QUATEVIA.API.Joins
+{
+    public partial class HadExportControl : IHadController
+    {
+        /// <summary>
+        /// Each check is a join of stays to references on StayRecord.Sequence =
+        /// ReferenceRecord.StayNumber, then a predicate over the joined pair, then a record
+        /// builder. These pair factories serve as the join result selectors.
+        /// </summary>
+        private static JoinedPair<StayRecord, ReferenceRecord> CreatePrimaryKeyPair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsPrimaryKeyChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            return pair.a.PostalCode != pair.b.PrimaryKey;
+        }
+
+        private static HeaderRecord BuildPrimaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // Every per-pair builder fills Kind from the stay's Sequence and Version from its Age.
+            // Only the title code differs between them, so the export can trace each anomaly back
+            // to the row that raised it.
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(672);
+            return record;
+        }
+
+        /// <summary>
+        /// The outer key selector for the join. Its type must match the inner selector's int, or
+        /// the join will not compile.
+        /// </summary>
+        private static int GetSequenceForPrimary(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        /// <summary>
+        /// The inner key selector for the join. A reference whose StayNumber matches no stay
+        /// produces no pair, and so no anomaly.
+        /// </summary>
+        private static int GetQuantityForPrimary(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateSecondaryKeyPair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsSecondaryKeyChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // The stay's EntryDate is compared directly against the reference's SecondaryKey. Any
+            // inequality flags the row, with no sentinel exclusion unlike the date checks further
+            // down.
+            return pair.a.EntryDate != pair.b.SecondaryKey;
+        }
+
+        private static HeaderRecord BuildSecondaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(684);
+            return record;
+        }
+
+        private static int GetSequenceForSecondary(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForSecondary(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateTertiaryCodePair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsTertiaryCodeChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            return pair.a.EntryMode != pair.b.TertiaryCode;
+        }
+
+        private static HeaderRecord BuildTertiaryCodeRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(696);
+            return record;
+        }
+
+        private static int GetSequenceForTertiary(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForTertiary(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateEndDatePair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool HasValidEndDateChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // The sentinel exit date is skipped so that stays without a real exit date are not
+            // reported as changed.
+            return pair.a.ExitDate != Utils.DATE_FIN_DEFAUT && pair.a.ExitDate != pair.b.ReferenceDate;
+        }
+
+        private static HeaderRecord BuildEndDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(708);
+            return record;
+        }
+
+        private static int GetSequenceForEndDate(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForEndDate(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateDestinationPair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool HasValidDestinationChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // The sentinel exit mode is skipped for the same reason as the end-date check: an
+            // unset destination is not reported as a mismatch.
+            return pair.a.ExitMode != Utils.MODSOR_DEST_DEFAUT && pair.a.ExitMode != pair.b.DestinationCode;
+        }
+
+        private static HeaderRecord BuildDestinationRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(720);
+            return record;
+        }
+
+        private static int GetSequenceForDestination(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForDestination(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateOpenDatePair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsPendingWithOpenDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // Only rows whose Age differs from the reference SequenceNumber are flagged here. The
+            // completed and blank-label checks take the opposite case, where the two are equal.
+            return pair.a.Category == LocalizedText.CodeMapper.GetString(732) && pair.a.Age != pair.b.SequenceNumber;
+        }
+
+        private static HeaderRecord BuildOpenDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(738);
+            return record;
+        }
+
+        private static int GetSequenceForOpenDate(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForOpenDate(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateActiveDatePair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsActiveWithMatchingDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // A row carrying the sentinel end date is excluded even when the reference date also
+            // holds that sentinel. Without that term, two unset dates would count as a match.
+            return pair.a.Category != LocalizedText.CodeMapper.GetString(750)
+                && pair.a.ActEndDate == pair.b.ReferenceDate
+                && pair.a.ActEndDate != Utils.DATE_FIN_DEFAUT;
+        }
+
+        private static HeaderRecord BuildActiveDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(756);
+            return record;
+        }
+
+        private static int GetSequenceForActiveDate(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForActiveDate(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateSameDayPair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsSameDayTransfer(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // Integer division drops the last four digits, so only the leading part of Age and
+            // SequenceNumber has to match. For example, 123456 / 10000 = 12 and 129999 / 10000 =
+            // 12 match, while 130000 / 10000 = 13 does not.
+            return pair.b.TypeCode == LocalizedText.CodeMapper.GetString(768)
+                && pair.a.EndDate != Utils.DATE_FIN_DEFAUT
+                && pair.a.Age / 10000 == pair.b.SequenceNumber / 10000
+                && pair.a.EndDate != pair.b.ReferenceDate;
+        }
+
+        private static HeaderRecord BuildSameDayRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(774);
+            return record;
+        }
+
+        /// <summary>
+        /// Rows are grouped on the pair (Sequence, Age). Any group holding more than one row marks
+        /// a duplicated sequence.
+        /// </summary>
+        private static CompositeKey<int, int> BuildGroupKey(StayRecord stay)
+        {
+            return new CompositeKey<int, int>(stay.Sequence, stay.Age);
+        }
+
+        private static GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int> BuildGroupWithCount(IGrouping<CompositeKey<int, int>, StayRecord> group)
+        {
+            // The count is taken once here so the filter and the record builder do not enumerate
+            // the group again.
+            return new GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int>(group, group.Count());
+        }
+
+        /// <summary>
+        /// A count of 1 is the normal case, so only groups of two or more become anomalies.
+        /// </summary>
+        private static bool HasMultipleItems(GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int> item)
+        {
+            return item.nb > 1;
+        }
+
+        /// <summary>
+        /// Kind and Version are read from the group key, so a duplicated key yields one record
+        /// however many rows share it.
+        /// </summary>
+        private static HeaderRecord BuildGroupedItemRecord(GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int> item)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = item.g.Key.NO_SEJ;
+            record.Version = item.g.Key.NO_SEQ_SOUSEQ;
+            record.Title = LocalizedText.CodeMapper.GetString(786);
+            return record;
+        }
+
+        private static int GetSequenceForSameDay(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForSameDay(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateCompletedDatePair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsCompletedWithMatchingDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // A stay is flagged when its actual end date disagrees with either its own end date or
+            // the reference date. One mismatch is enough.
+            return pair.a.Category == LocalizedText.CodeMapper.GetString(798)
+                && pair.a.Age == pair.b.SequenceNumber
+                && (pair.a.ActEndDate != pair.a.EndDate || pair.a.ActEndDate != pair.b.ReferenceDate);
+        }
+
+        private static HeaderRecord BuildCompletedDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(804);
+            return record;
+        }
+
+        private static int GetSequenceForCompleted(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForCompleted(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+
+        private static JoinedPair<StayRecord, ReferenceRecord> CreateBlankLabelPair(StayRecord stay, ReferenceRecord reference)
+        {
+            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+        }
+
+        private static bool IsBlankLabelOnDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            // ExitMode must not be null, because Trim() is called before the emptiness test.
+            // Whitespace-only values count as blank once trimmed.
+            return pair.a.Category == LocalizedText.CodeMapper.GetString(816)
+                && pair.a.Age == pair.b.SequenceNumber
+                && string.IsNullOrEmpty(pair.a.ExitMode.Trim());
+        }
+
+        private static HeaderRecord BuildBlankLabelRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        {
+            HeaderRecord record = new HeaderRecord();
+            record.Kind = pair.a.Sequence;
+            record.Version = pair.a.Age;
+            record.Title = LocalizedText.CodeMapper.GetString(822);
+            return record;
+        }
+
+        private static int GetSequenceForBlankLabel(StayRecord stay)
+        {
+            return stay.Sequence;
+        }
+
+        private static int GetQuantityForBlankLabel(ReferenceRecord reference)
+        {
+            return reference.StayNumber;
+        }
+    }
+}
