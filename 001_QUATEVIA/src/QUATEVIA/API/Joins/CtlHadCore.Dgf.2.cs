@@ -59,7 +59,7 @@ namespace QUATEVIA.API.Joins
 				Func<TransferRecord, int> o = FormKeySelector1 ?? (FormKeySelector1 = ReadTargetSlot);
 				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector1 ?? (OrderFormJoinSelector1 = CreateRecordTargetPair);
 				IEnumerable<JoinedPair<ExtensionRecord, TransferRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter1 ?? (OrderFormFilter1 = HasTargetMismatch);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter1 ?? (OrderFormFilter1 = HasClosingDateMismatch);
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector1 ?? (OrderFormInvoiceSelector1 = BuildResultEpsilon);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				invoices.AddRange(collection);

@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using w4xA6ZeqYEp1tLYRbw;
+using StockEntry = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
 
 namespace QUATEVIA.API.Joins
 {
@@ -263,17 +264,17 @@ namespace QUATEVIA.API.Joins
 			    }
 			    if (this.productStockGroupJoinThree == null)
 			    {
-				    this.productStockGroupJoinThree = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateTeacherPair);
+				    this.productStockGroupJoinThree = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(PairWithReference);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupSum, this.stockEntryGroupSum, this.productStockGroupJoinThree);
 			    if (this.productStockGroupJoinFilterThree == null)
 			    {
-				    this.productStockGroupJoinFilterThree = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsTeacherMismatch);
+				    this.productStockGroupJoinFilterThree = new Func<JoinedPair<StayRecord, StockEntry>, bool>(HasStartDateMismatch);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilterThree);
 			    if (this.productStockGroupJoinProjectionThree == null)
 			    {
-				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildTeacherRecord);
+				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildStartDateHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionThree);
 			    this.invoiceLines.AddRange(records);
@@ -293,25 +294,25 @@ namespace QUATEVIA.API.Joins
 			    var items = this.shipmentItems;
 			    if (this.productRowGroupMax == null)
 			    {
-				    this.productRowGroupMax = new Func<StayRecord, int>(GetSequenceForSlot);
+				    this.productRowGroupMax = new Func<StayRecord, int>(StayKeyForAdmission);
 			    }
 			    if (this.shipmentItemKeySelector == null)
 			    {
-				    this.shipmentItemKeySelector = new Func<EpisodeRecord, int>(GetEpisodeSequenceForSlot);
+				    this.shipmentItemKeySelector = new Func<EpisodeRecord, int>(EpisodeKeyForAdmission);
 			    }
 			    if (this.productShipmentJoinSelector == null)
 			    {
-				    this.productShipmentJoinSelector = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(CreateSlotPair);
+				    this.productShipmentJoinSelector = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(PairForAdmission);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, items, this.productRowGroupMax, this.shipmentItemKeySelector, this.productShipmentJoinSelector);
 			    if (this.productShipmentJoinFilter == null)
 			    {
-				    this.productShipmentJoinFilter = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(IsSlotMismatch);
+				    this.productShipmentJoinFilter = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(HasAdmissionMismatch);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productShipmentJoinFilter);
 			    if (this.productShipmentJoinProjection == null)
 			    {
-				    this.productShipmentJoinProjection = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildSlotRecord);
+				    this.productShipmentJoinProjection = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildAdmissionHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjection);
 			    this.invoiceLines.AddRange(records);
@@ -331,25 +332,25 @@ namespace QUATEVIA.API.Joins
 			    var items = this.shipmentItems;
 			    if (this.productRowShipmentCount == null)
 			    {
-				    this.productRowShipmentCount = new Func<StayRecord, int>(GetSequenceForSlotFilter);
+				    this.productRowShipmentCount = new Func<StayRecord, int>(StayKeyForDischarge);
 			    }
 			    if (this.shipmentItemKeySelectorTwo == null)
 			    {
-				    this.shipmentItemKeySelectorTwo = new Func<EpisodeRecord, int>(GetEpisodeSequenceForSlotFilter);
+				    this.shipmentItemKeySelectorTwo = new Func<EpisodeRecord, int>(EpisodeKeyForDischarge);
 			    }
 			    if (this.productShipmentJoinTwo == null)
 			    {
-				    this.productShipmentJoinTwo = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(CreateSlotFilterPair);
+				    this.productShipmentJoinTwo = new Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>>(PairForDischarge);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, items, this.productRowShipmentCount, this.shipmentItemKeySelectorTwo, this.productShipmentJoinTwo);
 			    if (this.productShipmentJoinFilterTwo == null)
 			    {
-				    this.productShipmentJoinFilterTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(IsSlotFilterIssue);
+				    this.productShipmentJoinFilterTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, bool>(HasDischargeMismatch);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productShipmentJoinFilterTwo);
 			    if (this.productShipmentJoinProjectionTwo == null)
 			    {
-				    this.productShipmentJoinProjectionTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildSlotFilterRecord);
+				    this.productShipmentJoinProjectionTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildDischargeHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjectionTwo);
 			    this.invoiceLines.AddRange(records);

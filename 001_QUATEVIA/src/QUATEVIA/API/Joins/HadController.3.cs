@@ -109,11 +109,11 @@ namespace QUATEVIA.API.Joins
             #region Body
             try
             {
-                // The query is deferred; AddRange enumerates it once, calling BuildActRecord only
+                // The query is deferred; AddRange enumerates it once, calling BuildRecordCode1606 only
                 // for records that pass the filter.
                 var selected = from n in mainRecords
                                where HasEndDateAfterPeriod(n)
-                               select BuildActRecord(n);
+                               select BuildRecordCode1606(n);
                 invoices.AddRange(selected);
             }
             catch (Exception exe)

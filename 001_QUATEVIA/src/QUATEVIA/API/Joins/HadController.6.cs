@@ -31,15 +31,15 @@ namespace QUATEVIA.API.Joins
                 // billing sequence gives no line. An invoice record matching several main records
                 // appears that many times in its group.
                 var groups = from le_segment in invoices
-                             join err_f in mainRecords on le_segment.NO_SEQ_ENT equals err_f.NO_SEQ_ENT
-                             where le_segment.NO_SEQ_FACT == err_f.NO_SEQ_FACT
+                             join err_f in mainRecords on le_segment.Sequence equals err_f.Sequence
+                             where le_segment.Rank == err_f.Count
                              group le_segment by new
                              {
-                                 le_segment.NO_SEQ_ENT,
-                                 le_segment.NO_SEQ_FACT,
-                                 le_segment.NO_ENTREE,
-                                 le_segment.NO_SEQ,
-                                 le_segment.NO_SOUS_SEQ
+                                 NO_SEQ_ENT = le_segment.Sequence,
+                                 NO_SEQ_FACT = le_segment.Rank,
+                                 NO_ENTREE = err_f.Finess,
+                                 NO_SEQ = err_f.Code,
+                                 NO_SOUS_SEQ = err_f.Label
                              } into gg
                              select gg;
 
@@ -54,7 +54,7 @@ namespace QUATEVIA.API.Joins
                         Year,
                         g.Key.NO_SEQ_ENT.ToString().PadLeft(5, '0'),
                         g.Key.NO_SEQ_FACT.ToString().PadLeft(5, '0'),
-                        g.Select(c => c.CODE_ERR).Distinct().Count());
+                        g.Select(c => c.Note).Distinct().Count());
 
 
 
@@ -66,11 +66,11 @@ namespace QUATEVIA.API.Joins
                     g.Key.NO_ENTREE,
                     g.Key.NO_SEQ,
                     g.Key.NO_SOUS_SEQ,
-                    g.Select(c => c.CODE_ERR).Distinct().Count());
+                    g.Select(c => c.Note).Distinct().Count());
 
                     // Codes follow the count, one sorted field each, so each line has as many
                     // trailing fields as its count.
-                    foreach (var err in g.Select(c => new { c.CODE_ERR }).Distinct().OrderBy(o => o.CODE_ERR))
+                    foreach (var err in g.Select(c => new { CODE_ERR = c.Note }).Distinct().OrderBy(o => o.CODE_ERR))
                     {
                         fcw.Write(";{0}", err.CODE_ERR);
                         tcw.Write(";{0}", err.CODE_ERR);
@@ -123,16 +123,16 @@ namespace QUATEVIA.API.Joins
 
                 // Same join as the summary, with the billing number added to the key.
                 var groups = from le_segment in invoices
-                             join err_f in mainRecords on le_segment.NO_SEQ_ENT equals err_f.NO_SEQ_ENT
-                             where le_segment.NO_SEQ_FACT == err_f.NO_SEQ_FACT
+                             join err_f in mainRecords on le_segment.Sequence equals err_f.Sequence
+                             where le_segment.Rank == err_f.Count
                              group le_segment by new
                              {
-                                 le_segment.NO_SEQ_ENT,
-                                 le_segment.NO_SEQ_FACT,
-                                 le_segment.NO_ENTREE,
-                                 le_segment.NO_FACT,
-                                 le_segment.NO_SEQ,
-                                 le_segment.NO_SOUS_SEQ
+                                 NO_SEQ_ENT = le_segment.Sequence,
+                                 NO_SEQ_FACT = le_segment.Rank,
+                                 NO_ENTREE = err_f.Finess,
+                                 NO_FACT = err_f.Category,
+                                 NO_SEQ = le_segment.Code,
+                                 NO_SOUS_SEQ = le_segment.Phase
                              } into gg
                              select gg;
 
@@ -148,7 +148,7 @@ namespace QUATEVIA.API.Joins
                         g.Key.NO_SEQ_FACT.ToString().PadLeft(5, '0'),
                         g.Key.NO_SEQ,
                         g.Key.NO_SOUS_SEQ,
-                        g.Select(c => c.CODE_ERR).Distinct().Count());
+                        g.Select(c => c.Note).Distinct().Count());
 
                     tcw.Write("{0};{1};{2};{3};{4};{5};{6};{7}",
                     Finess,
@@ -158,9 +158,9 @@ namespace QUATEVIA.API.Joins
                     g.Key.NO_FACT,
                     g.Key.NO_SEQ,
                     g.Key.NO_SOUS_SEQ,
-                    g.Select(c => c.CODE_ERR).Distinct().Count());
+                    g.Select(c => c.Note).Distinct().Count());
 
-                    foreach (var err in g.Select(c => new { c.CODE_ERR }).Distinct().OrderBy(o => o.CODE_ERR))
+                    foreach (var err in g.Select(c => new { CODE_ERR = c.Note }).Distinct().OrderBy(o => o.CODE_ERR))
                     {
                         fcw.Write(";{0}", err.CODE_ERR);
                         tcw.Write(";{0}", err.CODE_ERR);

@@ -37,7 +37,7 @@ namespace QUATEVIA.API.Joins
                 // ouverture des fichiers en lecture / ecriture
                 readerRAPSS = new StreamReader(this.RapssFile, Encoding.Default);
                 // on met le résultat dans le même répertoire
-                writerRAPSS = new StreamWriter(String.Format("{0}", this.RapssFile), false, Encoding.Default);   // false : overwrite file;
+                writerRAPSS = new StreamWriter(String.Format("{0}2", this.RapssFile), false, Encoding.Default);   // false : overwrite file;
 
                 // numéros des lignes RAPSS à tronquer
                 List<int> lst_no_sejours = this.invoices

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Movements;
 using Records.Act;
@@ -31,5 +32,18 @@ namespace QUATEVIA.API.Joins
         /// arrays above have a fixed size.
         /// </summary>
         private List<ActRecord> invoices;
+
+        /// <summary>
+        /// Delegates the lookup checks cache on first use, grouped by type.
+        /// </summary>
+        private Func<ExtensionRecord, int> OrderKeySelector14, OrderKeySelector15, OrderKeySelector16, OrderKeySelector17, OrderKeySelector18;
+        private Func<SupplementRecord, int> ReportKeySelector12, ReportKeySelector13;
+        private Func<TransferRecord, int> FormKeySelector1, FormKeySelector2, FormKeySelector3;
+        private Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> OrderReportJoinSelector12, OrderReportJoinSelector13;
+        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> OrderReportFilter12, OrderReportFilter13;
+        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> OrderReportInvoiceSelector12, OrderReportInvoiceSelector13;
+        private Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> OrderFormJoinSelector1, OrderFormJoinSelector2, OrderFormJoinSelector3;
+        private Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> OrderFormFilter1, OrderFormFilter2, OrderFormFilter3;
+        private Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> OrderFormInvoiceSelector1, OrderFormInvoiceSelector2, OrderFormInvoiceSelector3;
     }
 }

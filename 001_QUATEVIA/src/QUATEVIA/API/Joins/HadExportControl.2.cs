@@ -42,7 +42,7 @@ namespace QUATEVIA.API.Joins
 
             var t_rows =
                 pageRecords
-                .Join(t_max, SelectStayNumber, GetSequenceMax, PairEntryWithMax)
+                .Join(t_max, SelectStayNumber, GetSequenceMax, PairBillingWithMax)
                 .Where(MatchesSequenceMax)
                 .Select(ToStayRow);
 

@@ -16,6 +16,13 @@ namespace QUATEVIA.API.Joins
     /// </summary>
     public partial class HadExportControl :  IHadController
     {
+        private const string NO_EXIST = "File does not exist";
+        private const string LIGNE_RAPSS = "{0};{1};{2};{3};{4};{5};{6}";
+        private const string LIGNE_PMSI = "{0};{1};{2};{3};{4};{5};{6}";
+        private const string GUILLEMET = ";{0}";
+        private const string ANO_PMSI_FILE = "{0}2";
+        private const string NEW_RAP_FILE = "{0}2";
+
         /// <summary>
         /// Check file exist !
         /// </summary>
@@ -69,30 +76,30 @@ namespace QUATEVIA.API.Joins
 
                 var rJoin = from ssu in invoiceLines
                             join ps in productRows
-                            on ssu.NOS equals ps.NOS
-                            select new { ssu, ps };
+                            on GetGroupNumber(ssu) equals GetDetailIdentifier(ps)
+                            select PairGroupWithDetail(ssu, ps);
 
 
                 var rGP = from ssu in rJoin
-                          where ssu.ssu.NOS == ssu.ps.NOS
-                          group ssu.ssu by new { ssu.ps.NO_SEJ, ssu.ps.NO_SEJ_HAD, ssu.ps.NO_SEQ, ssu.ps.NO_SOUS_SEQ, ssu.ssu.NOS } into ssugrp
-                          select ssugrp;
+                          where MatchesDetailSequence(ssu)
+                          group GetGroupItem(ssu) by ToGroupKey(ssu) into ssugrp
+                          select IdentityGroup(ssugrp);
 
                 // Both reports share this order, so the PMSI file is sorted by NO_SEJ and not by
                 // the number it prints.
-                var distinctOrders = rGP.Distinct().OrderBy(x => x.Key.NO_SEJ).ThenBy(x => x.Key.NO_SEQ).ThenBy(x => x.Key.NO_SOUS_SEQ);
+                var distinctOrders = rGP.Distinct().OrderBy(x => GetGroupKeyNumber(x)).ThenBy(x => GetGroupKeySequence(x)).ThenBy(x => GetGroupKeySubSequence(x));
 
                 foreach (var rssgrp in distinctOrders)
                 {
-                    // The last value counts distinct NOS in the group. Period 3 is printed as "03"
+                    // The last value counts distinct codes in the group. Period 3 is printed as "03"
                     // and NO_SEJ 42 as "00042".
-                    srw.Write(LIGNE_RAPSS, Finess, Period.ToString().PadLeft(2, '0'), Year, rssgrp.Key.NO_SEJ.ToString().PadLeft(5, '0'), rssgrp.Key.NO_SEQ, rssgrp.Key.NO_SOUS_SEQ, rssgrp.Select(x => x.NOS).Distinct().Count());
-                    srwpmsi.Write(LIGNE_PMSI, Finess, Period.ToString().PadLeft(2, '0'), Year, rssgrp.Key.NO_SEJ_HAD, rssgrp.Key.NO_SEQ, rssgrp.Key.NO_SOUS_SEQ, rssgrp.Select(x => x.NOS).Distinct().Count());
+                    srw.Write(LIGNE_RAPSS, Finess, Period.ToString().PadLeft(2, '0'), Year, rssgrp.Key.NO_SEJ.ToString().PadLeft(5, '0'), rssgrp.Key.NO_SEQ, rssgrp.Key.NO_SOUS_SEQ, rssgrp.Select(x => GetGroupItemCode(x)).Distinct().Count());
+                    srwpmsi.Write(LIGNE_PMSI, Finess, Period.ToString().PadLeft(2, '0'), Year, rssgrp.Key.NO_SEJ_HAD, rssgrp.Key.NO_SEQ, rssgrp.Key.NO_SOUS_SEQ, rssgrp.Select(x => GetItemLabel(x)).Distinct().Count());
 
                     // Each error code appears once per group, in ascending order.
-                    var anogrp = (from rp in rssgrp select new { rp.CODE_ERR }).Distinct();
+                    var anogrp = (from rp in rssgrp select ToErrorBox(rp)).Distinct();
 
-                    foreach (var anoerr in anogrp.OrderBy(x => x.CODE_ERR))
+                    foreach (var anoerr in anogrp.OrderBy(x => GetErrorCode(x)))
                     {
                         srw.Write(GUILLEMET, anoerr.CODE_ERR);
                         srwpmsi.Write(GUILLEMET, anoerr.CODE_ERR);
@@ -135,17 +142,18 @@ namespace QUATEVIA.API.Joins
 
                 var rGPP = from frg in invoiceLines
                            join frd in pageRecords
-                           on frg.NOS equals frd.NOS
-                           select new { frg, frd };
+                           on GetItemNumber(frg) equals GetMovementLevel(frd)
+                           select PairItemWithMovement(frg, frd);
 
                 var rD = from rtq in rGPP
-                         where rtq.frg.NOS == rtq.frd.NOS
-                         select new { NO = rtq.frg.NOS, DGFI = rtq.frg.DGF };
+                         where IsRecentItem(rtq)
+                         select ToLineCheck(rtq);
 
                 var ddlinesrap = from rd in rD
-                                 select rd.NO;
+                                 where IsNotBlockingError(rd)
+                                 select GetLineNumber(ToLineNumber(rd));
 
-                // May hold the same NOS more than once; a line is still written only once.
+                // May hold the same line number more than once; a line is still written only once.
                 var lineNumbers = ddlinesrap.ToList();
 
                 
@@ -157,8 +165,8 @@ namespace QUATEVIA.API.Joins
                 {
                     lineCount++;
 
-                    // A line is flagged when its 1-based position equals an NOS found in both
-                    // invoiceLines and pageRecords, so NOS must hold RAPSS line numbers.
+                    // A line is flagged when its 1-based position equals the Sequence of a billing
+                    // record with a blocking anomaly, so TRA line n must describe RAPSS line n.
                     if ( lineNumbers.IndexOf(lineCount) > -1 )
                     {
 
@@ -176,7 +184,7 @@ namespace QUATEVIA.API.Joins
                         // Flagged lines are cut to offset + 1 + 5 per code + 2. Example: offset
                         // 184 and 3 codes keep 184 + 1 + 15 + 2 = 202 characters. Unflagged lines
                         // are copied unchanged.
-                        strfile_w2.WriteLine(LIGNE_RAPSS, ligne.Substring(0, 137 + (firstCount * 6) + (secondCount * 6) + (reste * 6) + (quotient * 17) + 12 + 1 + (nbCodeDgf * 5) + 2));
+                        strfile_w2.WriteLine(ligne.Substring(0, 137 + (firstCount * 6) + (secondCount * 6) + (reste * 6) + (quotient * 17) + 12 + 1 + (nbCodeDgf * 5) + 2));
                     }
                     else
                     {
@@ -259,15 +267,7 @@ namespace QUATEVIA.API.Joins
             {
                 // AddRange enumerates the query at once, so the rows are taken from productRows as
                 // it is now. Each matching row gives one anomaly with the fixed DGF code.
-                var anomalies = productRows.Where(Consult => Consult.DGF == SIXT_8).Select(
-                    t => new HeaderRecord
-                    {
-                        NOS = t.NOS,
-                        DGF = t.DGF,
-                        CODE_ERR = DGF_ERROR_CODE,
-                        ERROR5 = DGF_ERROR_TEXT
-                    }
-                    );
+                var anomalies = productRows.Where(IsExitAfterPeriod).Select(CreateExitItem);
 
                 invoiceLines.AddRange(anomalies);
             }
@@ -282,15 +282,7 @@ namespace QUATEVIA.API.Joins
             try
             {
 
-                var anomalies = productRows.Where(Consult => Consult.DGF == SIXT_7).Select(
-                    t => new HeaderRecord
-                    {
-                        NOS = t.NOS,
-                        DGF = t.DGF,
-                        CODE_ERR = DGF_ERROR_CODE,
-                        ERROR5 = DGF_ERROR_TEXT
-                    }
-                    );
+                var anomalies = productRows.Where(IsDischargeAfterPeriod).Select(CreateDischargeItem);
 
                 invoiceLines.AddRange(anomalies);
             }
@@ -303,18 +295,13 @@ namespace QUATEVIA.API.Joins
         {
             try
             {
-                // One anomaly per joined pair, so several stock entries for one NOS give several
-                // anomalies. Here the code and text come from the stock entry.
+                // One anomaly per joined pair, so several stock entries for one stay give several
+                // anomalies.
                 var anomalies = from row in productRows
-                              join stock in stockEntries on row.NOS equals stock.NOS
-                              where stock.DGF == DGF_PROGRAM && row.DGF == CmdCatSoinsDepl
-                              select new HeaderRecord
-                              {
-                                  NOS = stock.NOS,
-                                  DGF = stock.DGF,
-                                  CODE_ERR = stock.CODE_ERR,
-                                  ERROR5 = stock.ERROR5_TEXT
-                              };
+                              join stock in stockEntries on GetDetailOrder(row) equals GetProgramOrder(stock)
+                              select PairDetailWithProgram(row, stock) into pair
+                              where DiffersFromProgram(pair)
+                              select CreateItemFromProgram(pair);
 
                 invoiceLines.AddRange(anomalies);
             }

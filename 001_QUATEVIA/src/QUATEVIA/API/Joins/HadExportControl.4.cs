@@ -117,7 +117,7 @@ namespace QUATEVIA.API.Joins
             var w = stockEntries;
             var s = c.Join(w, p => GetSequenceForOpenDate(p),
                 p => GetQuantityForOpenDate(p), (p, q) => CreateActiveDatePair(p, q));
-            var a = s.Where(r => IsActiveDateChanged(r))
+            var a = s.Where(r => IsActiveWithMatchingDate(r))
                 .Select(t => BuildActiveDateRecord(t));
             invoiceLines.AddRange(a);
             } catch { throw; }

@@ -26,19 +26,19 @@ namespace QUATEVIA.API.Joins {
 				// Each delegate field is filled from its method group only while null, so later
 				// calls reuse the cached delegate instead of allocating a new one.
 				if (productRowShipmentTotal == null) {
-					productRowShipmentTotal = GetStayKeyThree;
+					productRowShipmentTotal = StayKeyForOrigin;
 				}
 				if (shipmentItemTotal == null) {
-					shipmentItemTotal = GetEpisodeKeyThree;
+					shipmentItemTotal = EpisodeKeyForOrigin;
 				}
 				if (productShipmentJoinThree == null) {
-					productShipmentJoinThree = PairStayEpisodeThree;
+					productShipmentJoinThree = PairForOrigin;
 				}
 				if (productShipmentJoinFilterThree == null) {
-					productShipmentJoinFilterThree = FilterStayEpisodeThree;
+					productShipmentJoinFilterThree = HasOriginMismatch;
 				}
 				if (productShipmentJoinProjectionThree == null) {
-					productShipmentJoinProjectionThree = ProjectStayEpisodeThree;
+					productShipmentJoinProjectionThree = BuildOriginHeader;
 				}
 				// This is an inner join, so stays with no episode under the same key produce
 				// nothing, and a key shared by several episodes yields one pair per match. Nothing
@@ -63,19 +63,19 @@ namespace QUATEVIA.API.Joins {
 			private void AddRowsFromJoin2() {
 			try{
 				if (productRowShipmentMax == null) {
-					productRowShipmentMax = GetStayKeyFour;
+					productRowShipmentMax = StayKeyForDestination;
 				}
 				if (shipmentItemMax == null) {
-					shipmentItemMax = GetEpisodeKeyFour;
+					shipmentItemMax = EpisodeKeyForDestination;
 				}
 				if (productShipmentJoinFour == null) {
-					productShipmentJoinFour = PairStayEpisodeFour;
+					productShipmentJoinFour = PairForDestination;
 				}
 				if (productShipmentJoinFilterFour == null) {
-					productShipmentJoinFilterFour = FilterStayEpisodeFour;
+					productShipmentJoinFilterFour = HasDestinationMismatch;
 				}
 				if (productShipmentJoinProjectionFour == null) {
-					productShipmentJoinProjectionFour = ProjectStayEpisodeFour;
+					productShipmentJoinProjectionFour = BuildDestinationHeader;
 				}
 				IEnumerable<HeaderRecord> t = productRows
 					.Join(shipmentItems, productRowShipmentMax, shipmentItemMax, productShipmentJoinFour)
@@ -91,19 +91,19 @@ namespace QUATEVIA.API.Joins {
 			private void AddRowsFromJoin3() {
 			try{
 				if (productRowShipmentMin == null) {
-					productRowShipmentMin = GetStayKeyFive;
+					productRowShipmentMin = StayKeyForUnit;
 				}
 				if (shipmentItemMin == null) {
-					shipmentItemMin = GetEpisodeKeyFive;
+					shipmentItemMin = EpisodeKeyForUnit;
 				}
 				if (productShipmentJoinFive == null) {
-					productShipmentJoinFive = PairStayEpisodeFive;
+					productShipmentJoinFive = PairForUnit;
 				}
 				if (productShipmentJoinFilterFive == null) {
-					productShipmentJoinFilterFive = FilterStayEpisodeFive;
+					productShipmentJoinFilterFive = HasUnitMismatch;
 				}
 				if (productShipmentJoinProjectionFive == null) {
-					productShipmentJoinProjectionFive = ProjectStayEpisodeFive;
+					productShipmentJoinProjectionFive = BuildUnitHeader;
 				}
 				IEnumerable<HeaderRecord> t = productRows
 					.Join(shipmentItems, productRowShipmentMin, shipmentItemMin, productShipmentJoinFive)
@@ -119,19 +119,19 @@ namespace QUATEVIA.API.Joins {
 			private void AddRowsFromJoin4() {
 			try{
 				if (productRowShipmentAverage == null) {
-					productRowShipmentAverage = GetStayKeySix;
+					productRowShipmentAverage = StayKeyForMode;
 				}
 				if (shipmentItemAverage == null) {
-					shipmentItemAverage = GetEpisodeKeySix;
+					shipmentItemAverage = EpisodeKeyForMode;
 				}
 				if (productShipmentJoinSix == null) {
-					productShipmentJoinSix = PairStayEpisodeSix;
+					productShipmentJoinSix = PairForMode;
 				}
 				if (productShipmentJoinFilterSix == null) {
-					productShipmentJoinFilterSix = FilterStayEpisodeSix;
+					productShipmentJoinFilterSix = HasModeMismatch;
 				}
 				if (productShipmentJoinProjectionSix == null) {
-					productShipmentJoinProjectionSix = ProjectStayEpisodeSix;
+					productShipmentJoinProjectionSix = BuildModeHeader;
 				}
 				IEnumerable<HeaderRecord> t = productRows
 					.Join(shipmentItems, productRowShipmentAverage, shipmentItemAverage, productShipmentJoinSix)
@@ -147,19 +147,19 @@ namespace QUATEVIA.API.Joins {
 			private void AddRowsFromJoin5() {
 			try{
 				if (productRowShipmentSeven == null) {
-					productRowShipmentSeven = GetStayKeySeven;
+					productRowShipmentSeven = StayKeyForActStart;
 				}
 				if (shipmentItemSeven == null) {
-					shipmentItemSeven = GetEpisodeKeySeven;
+					shipmentItemSeven = EpisodeKeyForActStart;
 				}
 				if (productShipmentJoinSeven == null) {
-					productShipmentJoinSeven = PairStayEpisodeSeven;
+					productShipmentJoinSeven = PairForActStart;
 				}
 				if (productShipmentJoinFilterSeven == null) {
-					productShipmentJoinFilterSeven = FilterStayEpisodeSeven;
+					productShipmentJoinFilterSeven = HasActStartMismatch;
 				}
 				if (productShipmentJoinProjectionSeven == null) {
-					productShipmentJoinProjectionSeven = ProjectStayEpisodeSeven;
+					productShipmentJoinProjectionSeven = BuildActStartHeader;
 				}
 				IEnumerable<HeaderRecord> t = productRows
 					.Join(shipmentItems, productRowShipmentSeven, shipmentItemSeven, productShipmentJoinSeven)
@@ -172,17 +172,17 @@ namespace QUATEVIA.API.Joins {
 			}
 			#region Main
 			/// <summary>
-			/// Steps depend on order: sources must be loaded before grouping, and groups built
-			/// before the joins that read them.
+			/// Steps depend on order: sources must be loaded first, and every control must run
+			/// before the writers that read its anomalies.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
 			public void Process() {
 				try {
                     Initialize();
-					LoadSources();
-					BuildGroups();
-					BuildJoins();
-					WriteOutput();
+					CheckFile();
+					RunControls();
+					WriteAnomalyFile();
+					WriteRAPFile();
 				} catch {
 					throw;
 				} finally {
@@ -276,19 +276,19 @@ namespace QUATEVIA.API.Joins {
 		/// other field comes from the stay row.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static w4xA6ZeqYEp1tLYRbw.HadExportRecord ToHadRecord(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
-			w4xA6ZeqYEp1tLYRbw.HadExportRecord b = new w4xA6ZeqYEp1tLYRbw.HadExportRecord();
-			b.StayHadNumber = a.a.NO_SEJ_HAD;
-			b.StayNumber    = a.a.NO_SEJ;
-			b.SequenceNumber   = a.a.NO_SEQ_SOUSEQ;
-			b.PatientId      = a.a.IPP;
-			b.DiagnosisType     = a.b.Type;
-			b.BirthDate     = a.a.DAT_NAISS;
-			b.EntryDate      = a.a.DAT_ENT;
-			b.EntryMode = a.a.MODENT_PROV;
+		private static w4xA6ZeqYEp1tLYRbw.UnitStayRecord ToHadRecord(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
+			w4xA6ZeqYEp1tLYRbw.UnitStayRecord b = new w4xA6ZeqYEp1tLYRbw.UnitStayRecord();
+			b.Finess = a.a.NO_SEJ_HAD;
+			b.Sequence    = a.a.NO_SEJ;
+			b.Rank   = a.a.NO_SEQ_SOUSEQ;
+			b.Code      = a.a.IPP;
+			b.Unit     = a.b.Type;
+			b.StartDate     = a.a.DAT_NAISS;
+			b.EndDate      = a.a.DAT_ENT;
+			b.Mode = a.a.MODENT_PROV;
 			b.ExitDate      = a.a.DAT_SOR;
-			b.ExitMode     = a.a.MODSOR_DEST;
-			b.LastSubSequence      = a.a.DER_SOUS_SEQ;
+			b.Destination     = a.a.MODSOR_DEST;
+			b.Tag      = a.a.DER_SOUS_SEQ;
 			return b;
 		}    
 		

@@ -374,27 +374,27 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramOrder(w4xA6ZeqYEp1tLYRbw.ProgramRecord program)
+        private static int GetProgramOrder(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
         {
             return program.Sequence;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> PairDetailWithProgram(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.ProgramRecord program)
+        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> PairDetailWithProgram(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
         {
-            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord>(stay, program);
+            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord>(stay, program);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool DiffersFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> pair)
+        private static bool DiffersFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
         {
             // Each differing pair yields one item. A stay paired with several programme records
             // can therefore produce several items for the same sequence.
-            return pair.First.Sex != pair.Second.Sex;
+            return pair.First.Sex != pair.Second.Code;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Records.HeaderRecord CreateItemFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> pair)
+        private static Records.HeaderRecord CreateItemFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
         {
             Records.HeaderRecord item = new Records.HeaderRecord();
             item.Kind = pair.First.Sequence;
@@ -410,27 +410,27 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramPosition(w4xA6ZeqYEp1tLYRbw.ProgramRecord program)
+        private static int GetProgramPosition(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
         {
             return program.Sequence;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> PairDetailWithProgramLink(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.ProgramRecord program)
+        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> PairDetailWithProgramLink(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
         {
-            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord>(stay, program);
+            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord>(stay, program);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool DiffersInUnit(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> pair)
+        private static bool DiffersInUnit(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
         {
             // Same shape as DiffersFromProgram but on BirthDate. The resulting item is titled from
             // its own mapped entry.
-            return pair.First.BirthDate != pair.Second.BirthDate;
+            return pair.First.BirthDate != pair.Second.StartDate;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Records.HeaderRecord CreateItemFromDetailPair(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.ProgramRecord> pair)
+        private static Records.HeaderRecord CreateItemFromDetailPair(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
         {
             Records.HeaderRecord item = new Records.HeaderRecord();
             item.Kind = pair.First.Sequence;
@@ -446,7 +446,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramLocation(w4xA6ZeqYEp1tLYRbw.ProgramRecord program)
+        private static int GetProgramLocation(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
         {
             return program.Sequence;
         }

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
 using System.Text;
-using QUATEVIA.API.PP.PassageEau;
-using QUATEVIA.API.PP.Reservoir;
-using QUATEVIA.API.PP.API.TemporisationComporteee;
+using ReferenceRecord = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
 using QUATEVIA.API.PP.COMMUN;
-using QUATEVIA.API.PP.ClasseImplementee;
 using Outcomes;
 using Records;
 using w4xA6ZeqYEp1tLYRbw;
@@ -17,7 +14,7 @@ namespace QUATEVIA.API.Joins
     {
         /// <summary>
         /// Each check is a join of stays to references on StayRecord.Sequence =
-        /// ReferenceRecord.StayNumber, then a predicate over the joined pair, then a record
+        /// ReferenceRecord.Sequence, then a predicate over the joined pair, then a record
         /// builder. These pair factories serve as the join result selectors.
         /// </summary>
         private static JoinedPair<StayRecord, ReferenceRecord> CreatePrimaryKeyPair(StayRecord stay, ReferenceRecord reference)
@@ -27,7 +24,7 @@ namespace QUATEVIA.API.Joins
 
         private static bool IsPrimaryKeyChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
         {
-            return pair.a.PostalCode != pair.b.PrimaryKey;
+            return pair.a.PostalCode != pair.b.Unit;
         }
 
         private static HeaderRecord BuildPrimaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -52,12 +49,12 @@ namespace QUATEVIA.API.Joins
         }
 
         /// <summary>
-        /// The inner key selector for the join. A reference whose StayNumber matches no stay
+        /// The inner key selector for the join. A reference whose Sequence matches no stay
         /// produces no pair, and so no anomaly.
         /// </summary>
         private static int GetQuantityForPrimary(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateSecondaryKeyPair(StayRecord stay, ReferenceRecord reference)
@@ -70,7 +67,7 @@ namespace QUATEVIA.API.Joins
             // The stay's EntryDate is compared directly against the reference's SecondaryKey. Any
             // inequality flags the row, with no sentinel exclusion unlike the date checks further
             // down.
-            return pair.a.EntryDate != pair.b.SecondaryKey;
+            return pair.a.EntryDate != pair.b.EndDate;
         }
 
         private static HeaderRecord BuildSecondaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -89,7 +86,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForSecondary(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateTertiaryCodePair(StayRecord stay, ReferenceRecord reference)
@@ -99,7 +96,7 @@ namespace QUATEVIA.API.Joins
 
         private static bool IsTertiaryCodeChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
         {
-            return pair.a.EntryMode != pair.b.TertiaryCode;
+            return pair.a.EntryMode != pair.b.Mode;
         }
 
         private static HeaderRecord BuildTertiaryCodeRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -118,7 +115,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForTertiary(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateEndDatePair(StayRecord stay, ReferenceRecord reference)
@@ -130,7 +127,7 @@ namespace QUATEVIA.API.Joins
         {
             // The sentinel exit date is skipped so that stays without a real exit date are not
             // reported as changed.
-            return pair.a.ExitDate != Utils.DATE_FIN_DEFAUT && pair.a.ExitDate != pair.b.ReferenceDate;
+            return pair.a.ExitDate != Utils.DATE_FIN_DEFAUT && pair.a.ExitDate != pair.b.ExitDate;
         }
 
         private static HeaderRecord BuildEndDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -149,7 +146,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForEndDate(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateDestinationPair(StayRecord stay, ReferenceRecord reference)
@@ -161,7 +158,7 @@ namespace QUATEVIA.API.Joins
         {
             // The sentinel exit mode is skipped for the same reason as the end-date check: an
             // unset destination is not reported as a mismatch.
-            return pair.a.ExitMode != Utils.MODSOR_DEST_DEFAUT && pair.a.ExitMode != pair.b.DestinationCode;
+            return pair.a.ExitMode != Utils.MODSOR_DEST_DEFAUT && pair.a.ExitMode != pair.b.Destination;
         }
 
         private static HeaderRecord BuildDestinationRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -180,7 +177,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForDestination(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateOpenDatePair(StayRecord stay, ReferenceRecord reference)
@@ -190,9 +187,9 @@ namespace QUATEVIA.API.Joins
 
         private static bool IsPendingWithOpenDate(JoinedPair<StayRecord, ReferenceRecord> pair)
         {
-            // Only rows whose Age differs from the reference SequenceNumber are flagged here. The
+            // Only rows whose Age differs from the reference Rank are flagged here. The
             // completed and blank-label checks take the opposite case, where the two are equal.
-            return pair.a.Category == LocalizedText.CodeMapper.GetString(732) && pair.a.Age != pair.b.SequenceNumber;
+            return pair.a.Category == LocalizedText.CodeMapper.GetString(732) && pair.a.Age != pair.b.Rank;
         }
 
         private static HeaderRecord BuildOpenDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -211,7 +208,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForOpenDate(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateActiveDatePair(StayRecord stay, ReferenceRecord reference)
@@ -224,7 +221,7 @@ namespace QUATEVIA.API.Joins
             // A row carrying the sentinel end date is excluded even when the reference date also
             // holds that sentinel. Without that term, two unset dates would count as a match.
             return pair.a.Category != LocalizedText.CodeMapper.GetString(750)
-                && pair.a.ActEndDate == pair.b.ReferenceDate
+                && pair.a.ActEndDate == pair.b.ExitDate
                 && pair.a.ActEndDate != Utils.DATE_FIN_DEFAUT;
         }
 
@@ -244,7 +241,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForActiveDate(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateSameDayPair(StayRecord stay, ReferenceRecord reference)
@@ -255,12 +252,12 @@ namespace QUATEVIA.API.Joins
         private static bool IsSameDayTransfer(JoinedPair<StayRecord, ReferenceRecord> pair)
         {
             // Integer division drops the last four digits, so only the leading part of Age and
-            // SequenceNumber has to match. For example, 123456 / 10000 = 12 and 129999 / 10000 =
+            // Rank has to match. For example, 123456 / 10000 = 12 and 129999 / 10000 =
             // 12 match, while 130000 / 10000 = 13 does not.
-            return pair.b.TypeCode == LocalizedText.CodeMapper.GetString(768)
+            return pair.b.Tag == LocalizedText.CodeMapper.GetString(768)
                 && pair.a.EndDate != Utils.DATE_FIN_DEFAUT
-                && pair.a.Age / 10000 == pair.b.SequenceNumber / 10000
-                && pair.a.EndDate != pair.b.ReferenceDate;
+                && pair.a.Age / 10000 == pair.b.Rank / 10000
+                && pair.a.EndDate != pair.b.ExitDate;
         }
 
         private static HeaderRecord BuildSameDayRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -316,7 +313,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForSameDay(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateCompletedDatePair(StayRecord stay, ReferenceRecord reference)
@@ -329,8 +326,8 @@ namespace QUATEVIA.API.Joins
             // A stay is flagged when its actual end date disagrees with either its own end date or
             // the reference date. One mismatch is enough.
             return pair.a.Category == LocalizedText.CodeMapper.GetString(798)
-                && pair.a.Age == pair.b.SequenceNumber
-                && (pair.a.ActEndDate != pair.a.EndDate || pair.a.ActEndDate != pair.b.ReferenceDate);
+                && pair.a.Age == pair.b.Rank
+                && (pair.a.ActEndDate != pair.a.EndDate || pair.a.ActEndDate != pair.b.ExitDate);
         }
 
         private static HeaderRecord BuildCompletedDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
@@ -349,7 +346,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForCompleted(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
 
         private static JoinedPair<StayRecord, ReferenceRecord> CreateBlankLabelPair(StayRecord stay, ReferenceRecord reference)
@@ -362,7 +359,7 @@ namespace QUATEVIA.API.Joins
             // ExitMode must not be null, because Trim() is called before the emptiness test.
             // Whitespace-only values count as blank once trimmed.
             return pair.a.Category == LocalizedText.CodeMapper.GetString(816)
-                && pair.a.Age == pair.b.SequenceNumber
+                && pair.a.Age == pair.b.Rank
                 && string.IsNullOrEmpty(pair.a.ExitMode.Trim());
         }
 
@@ -382,7 +379,7 @@ namespace QUATEVIA.API.Joins
 
         private static int GetQuantityForBlankLabel(ReferenceRecord reference)
         {
-            return reference.StayNumber;
+            return reference.Sequence;
         }
     }
 }

@@ -5,6 +5,7 @@ using Outcomes;
 using Records;
 using Records.Episode;
 using w4xA6ZeqYEp1tLYRbw;
+using yWOBuILwoL5MpomWys = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
 
 using Utils = QUATEVIA.API.PP.COMMUN.Utils;
 

@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using Dossiers;
 using Movements;
 using Outcomes;
@@ -6,6 +8,7 @@ using Procedures;
 using Records;
 using Records.Episode;
 using w4xA6ZeqYEp1tLYRbw;
+using StockRecord = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
 
 namespace QUATEVIA.API.Joins
 {
@@ -49,6 +52,25 @@ namespace QUATEVIA.API.Joins
         /// Result lines built from the loaded record sets for the export.
         /// </summary>
         private System.Collections.Generic.List<HeaderRecord> invoiceLines;
+
+        /// <summary>
+        /// Delegates the checks cache on first use, grouped by type.
+        /// </summary>
+        private Func<StayRecord, int> productRowStockCountNine, productRowGroupCount, productRowGroupTotal, productRowGroupSum, productRowGroupMax, productRowShipmentCount, productRowShipmentTotal, productRowShipmentMax, productRowShipmentMin, productRowShipmentAverage, productRowShipmentSeven;
+        private Func<StockRecord, int> stockEntryCountNine, stockEntryGroupCount, stockEntryGroupTotal, stockEntryGroupSum;
+        private Func<EpisodeRecord, int> shipmentItemKeySelector, shipmentItemKeySelectorTwo, shipmentItemTotal, shipmentItemMax, shipmentItemMin, shipmentItemAverage, shipmentItemSeven;
+        private Func<StayRecord, StockRecord, JoinedPair<StayRecord, StockRecord>> productStockJoinTen, productStockGroupJoin, productStockGroupJoinTwo, productStockGroupJoinThree;
+        private Func<JoinedPair<StayRecord, StockRecord>, bool> productStockJoinFilterTen, productStockGroupJoinFilter, productStockGroupJoinFilterTwo, productStockGroupJoinFilterThree;
+        private Func<JoinedPair<StayRecord, StockRecord>, HeaderRecord> productStockJoinProjectionTen, productStockGroupJoinProjection, productStockGroupJoinProjectionTwo, productStockGroupJoinProjectionThree;
+        private Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>> productShipmentJoinSelector, productShipmentJoinTwo, productShipmentJoinThree, productShipmentJoinFour, productShipmentJoinFive, productShipmentJoinSix, productShipmentJoinSeven;
+        private Func<JoinedPair<StayRecord, EpisodeRecord>, bool> productShipmentJoinFilter, productShipmentJoinFilterTwo, productShipmentJoinFilterThree, productShipmentJoinFilterFour, productShipmentJoinFilterFive, productShipmentJoinFilterSix, productShipmentJoinFilterSeven;
+        private Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord> productShipmentJoinProjection, productShipmentJoinProjectionTwo, productShipmentJoinProjectionThree, productShipmentJoinProjectionFour, productShipmentJoinProjectionFive, productShipmentJoinProjectionSix, productShipmentJoinProjectionSeven;
+        private Func<StayRecord, CompositeKey<int, int>> productStockGroupKey;
+        private Func<IGrouping<CompositeKey<int, int>, StayRecord>, GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int>> productStockGroupProjection;
+        private Func<GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int>, bool> productStockGroupFilter;
+        private Func<GroupCount<IGrouping<CompositeKey<int, int>, StayRecord>, int>, HeaderRecord> productStockGroupTitle;
+        private static Func<BillingRecord, int> pageRecordCodeSelector;
+        private static Func<DiagnosisRecord, string> orderLineLabelSelector;
 
     }
 }

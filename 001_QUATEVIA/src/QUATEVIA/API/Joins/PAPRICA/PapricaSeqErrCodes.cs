@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace QUATEVIA.API.Joins.PAPRICA
+namespace QUATEVIA.API.PP.HAD.PAPRICA
 {
     /// <summary>
     /// Error codes raised while checking stays and care sequences, grouped by letter and hundreds

@@ -13,7 +13,7 @@ namespace QUATEVIA.API.PP.COMMUN
           = "yyyyMMdd";
 
         public static System.DateTime DATE_DEB_DEFAUT
-          = System.DateTime.ParseExact("01010000", Utils.DATE_FORMAT, Utils.DATE_PROVIDER);
+          = System.DateTime.ParseExact("01010001", Utils.DATE_FORMAT, Utils.DATE_PROVIDER);
 
         public static System.DateTime DATE_FIN_DEFAUT
           = System.DateTime.ParseExact("31129999", Utils.DATE_FORMAT, Utils.DATE_PROVIDER);
@@ -77,7 +77,7 @@ namespace QUATEVIA.API.PP.COMMUN
         {
             try
             {
-                return System.DateTime.ParseExact(String.Format("{0}-{1}-{2}", str2parse.Substring(0, 2), str2parse.Substring(2, 2), str2parse.Substring(4, 4)), Utils.DATE_FORMAT, Utils.DATE_PROVIDER);
+                return System.DateTime.ParseExact(String.Format("{0}{1}{2}", str2parse.Substring(0, 2), str2parse.Substring(2, 2), str2parse.Substring(4, 4)), Utils.DATE_FORMAT, Utils.DATE_PROVIDER);
             }
             catch
             {
