@@ -52,7 +52,7 @@ namespace Tests
 
         public static string HadRapss() => Line(142, (21, "00003"), (26, "00001"), (39, "1"), (69, "0002"), (88, "01"), (90, "02"), (102, "003"), (105, "DP0001"), (113, "AVQ001"), (119, "0002"));
 
-        public static string Ano(string stay) => Line(220, (30, "ANO000001"), (39, "REF"), (54, "00001"), (61, stay));
+        public static string Ano(string stay) => Line(220, (30, "ANO000001"), (39, "REF"), (56, "00001"), (61, stay));
 
         // HadExportControl layouts: one stay 33333, sequence 0002/0002.
         public static string ExportTra(string exitDate) => Line(114, (0, "HAD00000000000000001"), (20, "33333"), (25, "0002"), (29, "0002"), (33, "IPP1"),

@@ -95,6 +95,18 @@ namespace Tests
             Assert.Equal(new[] { "123456789;01;2010;00003;00002;3;_1162;_1174;_1900" }, File.ReadAllLines(control.ResultFile));
         }
 
+        /// <summary>
+        /// The summary line's index sits in its own slot after the 17-character reference.
+        /// </summary>
+        [Fact]
+        public void SummaryLine_ReadsIndexAfterReference()
+        {
+            var record = Movements.SummaryRecord.Parse(Line(220, (30, "ANO000001"), (39, "REFERENCE00000012"), (56, "00042"), (61, "00003")));
+            Assert.Equal("REFERENCE00000012", record.Reference);
+            Assert.Equal(42, record.Index);
+            Assert.Equal(3, record.Sequence);
+        }
+
         [Fact]
         public void MissingInputFile_Throws()
         {

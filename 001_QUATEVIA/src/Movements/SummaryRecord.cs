@@ -21,7 +21,7 @@ namespace Movements
 			int index = -999;
 			try
 			{
-				index = Convert.ToInt32(line.Substring(54, 5));
+				index = Convert.ToInt32(line.Substring(56, 5));
 			}
 			catch
 			{

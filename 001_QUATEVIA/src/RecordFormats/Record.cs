@@ -18,7 +18,7 @@ namespace RecordFormats
             try
             {
                 // A short line or a non-numeric field falls back to -999 instead of throwing.
-                val = Convert.ToInt32(a.Substring(54, 5));
+                val = Convert.ToInt32(a.Substring(56, 5));
             }
             catch { val = -999; }
             // Lines of any other length return null.

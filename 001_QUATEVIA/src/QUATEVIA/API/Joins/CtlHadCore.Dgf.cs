@@ -221,6 +221,7 @@ namespace QUATEVIA.API.Joins
 						    }
 					    }
 					    groupEnd=row.EndDate;
+					    currentGroup=row.Age/10000;
 				    }
 				    // Computed for every row. On a Sequence's first row, previousActEnd is that
 				    // row's own end, but the check below is skipped for it.
