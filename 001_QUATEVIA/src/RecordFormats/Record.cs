@@ -1,6 +1,6 @@
 using System;
 using RecordSummaries;
-using omy17yc5hjAgnmry53;
+using WorkItems;
 
 namespace RecordFormats
 {

@@ -7,8 +7,7 @@ using Outcomes;
 using Procedures;
 using Records;
 using Records.Episode;
-using w4xA6ZeqYEp1tLYRbw;
-using StockRecord = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
+using Records.UnitStay;
 
 namespace QUATEVIA.API.Joins
 {
@@ -44,7 +43,7 @@ namespace QUATEVIA.API.Joins
 
         private EpisodeRecord[] shipmentItems;
 
-        private StockRecord[] stockEntries;
+        private UnitStayRecord[] stockEntries;
 
         private StayRecord[] productRows;
 
@@ -57,11 +56,11 @@ namespace QUATEVIA.API.Joins
         /// Delegates the checks cache on first use, grouped by type.
         /// </summary>
         private Func<StayRecord, int> productRowStockCountNine, productRowGroupCount, productRowGroupTotal, productRowGroupSum, productRowGroupMax, productRowShipmentCount, productRowShipmentTotal, productRowShipmentMax, productRowShipmentMin, productRowShipmentAverage, productRowShipmentSeven;
-        private Func<StockRecord, int> stockEntryCountNine, stockEntryGroupCount, stockEntryGroupTotal, stockEntryGroupSum;
+        private Func<UnitStayRecord, int> stockEntryCountNine, stockEntryGroupCount, stockEntryGroupTotal, stockEntryGroupSum;
         private Func<EpisodeRecord, int> shipmentItemKeySelector, shipmentItemKeySelectorTwo, shipmentItemTotal, shipmentItemMax, shipmentItemMin, shipmentItemAverage, shipmentItemSeven;
-        private Func<StayRecord, StockRecord, JoinedPair<StayRecord, StockRecord>> productStockJoinTen, productStockGroupJoin, productStockGroupJoinTwo, productStockGroupJoinThree;
-        private Func<JoinedPair<StayRecord, StockRecord>, bool> productStockJoinFilterTen, productStockGroupJoinFilter, productStockGroupJoinFilterTwo, productStockGroupJoinFilterThree;
-        private Func<JoinedPair<StayRecord, StockRecord>, HeaderRecord> productStockJoinProjectionTen, productStockGroupJoinProjection, productStockGroupJoinProjectionTwo, productStockGroupJoinProjectionThree;
+        private Func<StayRecord, UnitStayRecord, JoinedPair<StayRecord, UnitStayRecord>> productStockJoinTen, productStockGroupJoin, productStockGroupJoinTwo, productStockGroupJoinThree;
+        private Func<JoinedPair<StayRecord, UnitStayRecord>, bool> productStockJoinFilterTen, productStockGroupJoinFilter, productStockGroupJoinFilterTwo, productStockGroupJoinFilterThree;
+        private Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord> productStockJoinProjectionTen, productStockGroupJoinProjection, productStockGroupJoinProjectionTwo, productStockGroupJoinProjectionThree;
         private Func<StayRecord, EpisodeRecord, JoinedPair<StayRecord, EpisodeRecord>> productShipmentJoinSelector, productShipmentJoinTwo, productShipmentJoinThree, productShipmentJoinFour, productShipmentJoinFive, productShipmentJoinSix, productShipmentJoinSeven;
         private Func<JoinedPair<StayRecord, EpisodeRecord>, bool> productShipmentJoinFilter, productShipmentJoinFilterTwo, productShipmentJoinFilterThree, productShipmentJoinFilterFour, productShipmentJoinFilterFive, productShipmentJoinFilterSix, productShipmentJoinFilterSeven;
         private Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord> productShipmentJoinProjection, productShipmentJoinProjectionTwo, productShipmentJoinProjectionThree, productShipmentJoinProjectionFour, productShipmentJoinProjectionFive, productShipmentJoinProjectionSix, productShipmentJoinProjectionSeven;

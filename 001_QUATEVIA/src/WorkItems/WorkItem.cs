@@ -2,7 +2,7 @@ using System;
 
 
 
-namespace omy17yc5hjAgnmry53
+namespace WorkItems
 {
     /// <summary>
     /// Plain descriptive entry; unset DateTime fields stay DateTime.MinValue and unset strings stay

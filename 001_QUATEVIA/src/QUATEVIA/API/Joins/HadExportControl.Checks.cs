@@ -5,8 +5,7 @@ using Records.Episode;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using w4xA6ZeqYEp1tLYRbw;
-using StockEntry = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
+using Records.UnitStay;
 
 namespace QUATEVIA.API.Joins
 {
@@ -30,21 +29,21 @@ namespace QUATEVIA.API.Joins
 			    }
 			    if (this.stockEntryCountNine == null)
 			    {
-				    this.stockEntryCountNine = new Func<StockEntry, int>(GetQuantityForActiveDate);
+				    this.stockEntryCountNine = new Func<UnitStayRecord, int>(GetQuantityForActiveDate);
 			    }
 			    if (this.productStockJoinTen == null)
 			    {
-				    this.productStockJoinTen = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateSameDayPair);
+				    this.productStockJoinTen = new Func<StayRecord, UnitStayRecord, JoinedPair<StayRecord, UnitStayRecord>>(CreateSameDayPair);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowStockCountNine, this.stockEntryCountNine, this.productStockJoinTen);
 			    if (this.productStockJoinFilterTen == null)
 			    {
-				    this.productStockJoinFilterTen = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsSameDayTransfer);
+				    this.productStockJoinFilterTen = new Func<JoinedPair<StayRecord, UnitStayRecord>, bool>(IsSameDayTransfer);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productStockJoinFilterTen);
 			    if (this.productStockJoinProjectionTen == null)
 			    {
-				    this.productStockJoinProjectionTen = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildSameDayRecord);
+				    this.productStockJoinProjectionTen = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildSameDayRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockJoinProjectionTen);
 			    // The join, filter and projection are lazy and only run here. The lists are read
@@ -101,21 +100,21 @@ namespace QUATEVIA.API.Joins
 			    }
 			    if (this.stockEntryGroupCount == null)
 			    {
-				    this.stockEntryGroupCount = new Func<StockEntry, int>(GetQuantityForSameDay);
+				    this.stockEntryGroupCount = new Func<UnitStayRecord, int>(GetQuantityForSameDay);
 			    }
 			    if (this.productStockGroupJoin == null)
 			    {
-				    this.productStockGroupJoin = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateCompletedDatePair);
+				    this.productStockGroupJoin = new Func<StayRecord, UnitStayRecord, JoinedPair<StayRecord, UnitStayRecord>>(CreateCompletedDatePair);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupCount, this.stockEntryGroupCount, this.productStockGroupJoin);
 			    if (this.productStockGroupJoinFilter == null)
 			    {
-				    this.productStockGroupJoinFilter = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsCompletedWithMatchingDate);
+				    this.productStockGroupJoinFilter = new Func<JoinedPair<StayRecord, UnitStayRecord>, bool>(IsCompletedWithMatchingDate);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilter);
 			    if (this.productStockGroupJoinProjection == null)
 			    {
-				    this.productStockGroupJoinProjection = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildCompletedDateRecord);
+				    this.productStockGroupJoinProjection = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildCompletedDateRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjection);
 			    this.invoiceLines.AddRange(records);
@@ -135,21 +134,21 @@ namespace QUATEVIA.API.Joins
 			    }
 			    if (this.stockEntryGroupTotal == null)
 			    {
-				    this.stockEntryGroupTotal = new Func<StockEntry, int>(GetQuantityForCompleted);
+				    this.stockEntryGroupTotal = new Func<UnitStayRecord, int>(GetQuantityForCompleted);
 			    }
 			    if (this.productStockGroupJoinTwo == null)
 			    {
-				    this.productStockGroupJoinTwo = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(CreateBlankLabelPair);
+				    this.productStockGroupJoinTwo = new Func<StayRecord, UnitStayRecord, JoinedPair<StayRecord, UnitStayRecord>>(CreateBlankLabelPair);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupTotal, this.stockEntryGroupTotal, this.productStockGroupJoinTwo);
 			    if (this.productStockGroupJoinFilterTwo == null)
 			    {
-				    this.productStockGroupJoinFilterTwo = new Func<JoinedPair<StayRecord, StockEntry>, bool>(IsBlankLabelOnDate);
+				    this.productStockGroupJoinFilterTwo = new Func<JoinedPair<StayRecord, UnitStayRecord>, bool>(IsBlankLabelOnDate);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilterTwo);
 			    if (this.productStockGroupJoinProjectionTwo == null)
 			    {
-				    this.productStockGroupJoinProjectionTwo = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildBlankLabelRecord);
+				    this.productStockGroupJoinProjectionTwo = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildBlankLabelRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionTwo);
 			    this.invoiceLines.AddRange(records);
@@ -261,21 +260,21 @@ namespace QUATEVIA.API.Joins
 			    }
 			    if (this.stockEntryGroupSum == null)
 			    {
-				    this.stockEntryGroupSum = new Func<StockEntry, int>(GetQuantityForBlankLabel);
+				    this.stockEntryGroupSum = new Func<UnitStayRecord, int>(GetQuantityForBlankLabel);
 			    }
 			    if (this.productStockGroupJoinThree == null)
 			    {
-				    this.productStockGroupJoinThree = new Func<StayRecord, StockEntry, JoinedPair<StayRecord, StockEntry>>(PairWithReference);
+				    this.productStockGroupJoinThree = new Func<StayRecord, UnitStayRecord, JoinedPair<StayRecord, UnitStayRecord>>(PairWithReference);
 			    }
 			    var joined = System.Linq.Enumerable.Join(rows, entries, this.productRowGroupSum, this.stockEntryGroupSum, this.productStockGroupJoinThree);
 			    if (this.productStockGroupJoinFilterThree == null)
 			    {
-				    this.productStockGroupJoinFilterThree = new Func<JoinedPair<StayRecord, StockEntry>, bool>(HasStartDateMismatch);
+				    this.productStockGroupJoinFilterThree = new Func<JoinedPair<StayRecord, UnitStayRecord>, bool>(HasStartDateMismatch);
 			    }
 			    var matches = System.Linq.Enumerable.Where(joined, this.productStockGroupJoinFilterThree);
 			    if (this.productStockGroupJoinProjectionThree == null)
 			    {
-				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, StockEntry>, HeaderRecord>(BuildStartDateHeader);
+				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildStartDateHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionThree);
 			    this.invoiceLines.AddRange(records);

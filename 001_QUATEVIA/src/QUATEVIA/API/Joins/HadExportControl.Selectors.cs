@@ -374,19 +374,19 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramOrder(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
+        private static int GetProgramOrder(Records.UnitStay.UnitStayRecord program)
         {
             return program.Sequence;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> PairDetailWithProgram(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
+        private static JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> PairDetailWithProgram(Outcomes.StayRecord stay, Records.UnitStay.UnitStayRecord program)
         {
-            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord>(stay, program);
+            return new JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord>(stay, program);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool DiffersFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
+        private static bool DiffersFromProgram(JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> pair)
         {
             // Each differing pair yields one item. A stay paired with several programme records
             // can therefore produce several items for the same sequence.
@@ -394,7 +394,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Records.HeaderRecord CreateItemFromProgram(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
+        private static Records.HeaderRecord CreateItemFromProgram(JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> pair)
         {
             Records.HeaderRecord item = new Records.HeaderRecord();
             item.Kind = pair.First.Sequence;
@@ -410,19 +410,19 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramPosition(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
+        private static int GetProgramPosition(Records.UnitStay.UnitStayRecord program)
         {
             return program.Sequence;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> PairDetailWithProgramLink(Outcomes.StayRecord stay, w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
+        private static JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> PairDetailWithProgramLink(Outcomes.StayRecord stay, Records.UnitStay.UnitStayRecord program)
         {
-            return new JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord>(stay, program);
+            return new JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord>(stay, program);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static bool DiffersInUnit(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
+        private static bool DiffersInUnit(JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> pair)
         {
             // Same shape as DiffersFromProgram but on BirthDate. The resulting item is titled from
             // its own mapped entry.
@@ -430,7 +430,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Records.HeaderRecord CreateItemFromDetailPair(JoinedPair<Outcomes.StayRecord, w4xA6ZeqYEp1tLYRbw.UnitStayRecord> pair)
+        private static Records.HeaderRecord CreateItemFromDetailPair(JoinedPair<Outcomes.StayRecord, Records.UnitStay.UnitStayRecord> pair)
         {
             Records.HeaderRecord item = new Records.HeaderRecord();
             item.Kind = pair.First.Sequence;
@@ -446,7 +446,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static int GetProgramLocation(w4xA6ZeqYEp1tLYRbw.UnitStayRecord program)
+        private static int GetProgramLocation(Records.UnitStay.UnitStayRecord program)
         {
             return program.Sequence;
         }

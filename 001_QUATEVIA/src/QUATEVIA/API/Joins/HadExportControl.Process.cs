@@ -276,8 +276,8 @@ namespace QUATEVIA.API.Joins {
 		/// other field comes from the stay row.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private static w4xA6ZeqYEp1tLYRbw.UnitStayRecord ToHadRecord(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
-			w4xA6ZeqYEp1tLYRbw.UnitStayRecord b = new w4xA6ZeqYEp1tLYRbw.UnitStayRecord();
+		private static Records.UnitStay.UnitStayRecord ToHadRecord(JoinedPair<DossierRow<S , i32, i32, S , DT, DT, S , DT, S , S >, DiagnosisRecord> a) {
+			Records.UnitStay.UnitStayRecord b = new Records.UnitStay.UnitStayRecord();
 			b.Finess = a.a.NO_SEJ_HAD;
 			b.Sequence    = a.a.NO_SEJ;
 			b.Rank   = a.a.NO_SEQ_SOUSEQ;

@@ -4,8 +4,7 @@ using QUATEVIA.API.PP.COMMUN;
 using Outcomes;
 using Records;
 using Records.Episode;
-using w4xA6ZeqYEp1tLYRbw;
-using yWOBuILwoL5MpomWys = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
+using Records.UnitStay;
 
 using Utils = QUATEVIA.API.PP.COMMUN.Utils;
 
@@ -18,15 +17,15 @@ namespace QUATEVIA.API.Joins
         /// keeps its own stack frame.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static JoinedPair<StayRecord, yWOBuILwoL5MpomWys> PairWithReference(StayRecord stay, yWOBuILwoL5MpomWys reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> PairWithReference(StayRecord stay, UnitStayRecord reference)
         {
             // The stay goes in position a and the reference in position b. The checks read the
             // stay through pair.a.
-            return new JoinedPair<StayRecord, yWOBuILwoL5MpomWys>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static bool HasStartDateMismatch(JoinedPair<StayRecord, yWOBuILwoL5MpomWys> pair)
+        private static bool HasStartDateMismatch(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // Integer division keeps only the part of Age above the last four digits, so this
             // matches Age from 10000 to 19999 (12345 / 10000 = 1) and nothing else. Negative Age
@@ -36,7 +35,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private static HeaderRecord BuildStartDateHeader(JoinedPair<StayRecord, yWOBuILwoL5MpomWys> pair)
+        private static HeaderRecord BuildStartDateHeader(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // Every Build...Header method fills the same fields from the stay alone. Kind carries
             // the stay's Sequence and Version carries its Age, so the episode or reference side of

@@ -9,7 +9,7 @@ using Movements;
 using Outcomes;
 using Records;
 using Records.Episode;
-using w4xA6ZeqYEp1tLYRbw;
+using Records.UnitStay;
 
 namespace QUATEVIA.API.Joins
 {

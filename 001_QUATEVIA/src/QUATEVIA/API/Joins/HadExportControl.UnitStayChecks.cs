@@ -1,11 +1,10 @@
 using System;
 using System.Linq;
 using System.Text;
-using ReferenceRecord = w4xA6ZeqYEp1tLYRbw.UnitStayRecord;
 using QUATEVIA.API.PP.COMMUN;
 using Outcomes;
 using Records;
-using w4xA6ZeqYEp1tLYRbw;
+using Records.UnitStay;
 
 
 namespace QUATEVIA.API.Joins
@@ -14,20 +13,20 @@ namespace QUATEVIA.API.Joins
     {
         /// <summary>
         /// Each check is a join of stays to references on StayRecord.Sequence =
-        /// ReferenceRecord.Sequence, then a predicate over the joined pair, then a record
+        /// UnitStayRecord.Sequence, then a predicate over the joined pair, then a record
         /// builder. These pair factories serve as the join result selectors.
         /// </summary>
-        private static JoinedPair<StayRecord, ReferenceRecord> CreatePrimaryKeyPair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreatePrimaryKeyPair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsPrimaryKeyChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsPrimaryKeyChanged(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             return pair.a.PostalCode != pair.b.Unit;
         }
 
-        private static HeaderRecord BuildPrimaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildPrimaryKeyRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // Every per-pair builder fills Kind from the stay's Sequence and Version from its Age.
             // Only the title code differs between them, so the export can trace each anomaly back
@@ -52,17 +51,17 @@ namespace QUATEVIA.API.Joins
         /// The inner key selector for the join. A reference whose Sequence matches no stay
         /// produces no pair, and so no anomaly.
         /// </summary>
-        private static int GetQuantityForPrimary(ReferenceRecord reference)
+        private static int GetQuantityForPrimary(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateSecondaryKeyPair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateSecondaryKeyPair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsSecondaryKeyChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsSecondaryKeyChanged(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // The stay's EntryDate is compared directly against the reference's SecondaryKey. Any
             // inequality flags the row, with no sentinel exclusion unlike the date checks further
@@ -70,7 +69,7 @@ namespace QUATEVIA.API.Joins
             return pair.a.EntryDate != pair.b.EndDate;
         }
 
-        private static HeaderRecord BuildSecondaryKeyRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildSecondaryKeyRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -84,22 +83,22 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForSecondary(ReferenceRecord reference)
+        private static int GetQuantityForSecondary(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateTertiaryCodePair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateTertiaryCodePair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsTertiaryCodeChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsTertiaryCodeChanged(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             return pair.a.EntryMode != pair.b.Mode;
         }
 
-        private static HeaderRecord BuildTertiaryCodeRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildTertiaryCodeRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -113,24 +112,24 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForTertiary(ReferenceRecord reference)
+        private static int GetQuantityForTertiary(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateEndDatePair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateEndDatePair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool HasValidEndDateChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool HasValidEndDateChanged(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // The sentinel exit date is skipped so that stays without a real exit date are not
             // reported as changed.
             return pair.a.ExitDate != Utils.DATE_FIN_DEFAUT && pair.a.ExitDate != pair.b.ExitDate;
         }
 
-        private static HeaderRecord BuildEndDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildEndDateRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -144,24 +143,24 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForEndDate(ReferenceRecord reference)
+        private static int GetQuantityForEndDate(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateDestinationPair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateDestinationPair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool HasValidDestinationChanged(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool HasValidDestinationChanged(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // The sentinel exit mode is skipped for the same reason as the end-date check: an
             // unset destination is not reported as a mismatch.
             return pair.a.ExitMode != Utils.MODSOR_DEST_DEFAUT && pair.a.ExitMode != pair.b.Destination;
         }
 
-        private static HeaderRecord BuildDestinationRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildDestinationRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -175,24 +174,24 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForDestination(ReferenceRecord reference)
+        private static int GetQuantityForDestination(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateOpenDatePair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateOpenDatePair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsPendingWithOpenDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsPendingWithOpenDate(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // Only rows whose Age differs from the reference Rank are flagged here. The
             // completed and blank-label checks take the opposite case, where the two are equal.
             return pair.a.Category == LocalizedText.CodeMapper.GetString(732) && pair.a.Age != pair.b.Rank;
         }
 
-        private static HeaderRecord BuildOpenDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildOpenDateRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -206,17 +205,17 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForOpenDate(ReferenceRecord reference)
+        private static int GetQuantityForOpenDate(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateActiveDatePair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateActiveDatePair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsActiveWithMatchingDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsActiveWithMatchingDate(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // A row carrying the sentinel end date is excluded even when the reference date also
             // holds that sentinel. Without that term, two unset dates would count as a match.
@@ -225,7 +224,7 @@ namespace QUATEVIA.API.Joins
                 && pair.a.ActEndDate != Utils.DATE_FIN_DEFAUT;
         }
 
-        private static HeaderRecord BuildActiveDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildActiveDateRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -239,17 +238,17 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForActiveDate(ReferenceRecord reference)
+        private static int GetQuantityForActiveDate(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateSameDayPair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateSameDayPair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsSameDayTransfer(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsSameDayTransfer(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // Integer division drops the last four digits, so only the leading part of Age and
             // Rank has to match. For example, 123456 / 10000 = 12 and 129999 / 10000 =
@@ -260,7 +259,7 @@ namespace QUATEVIA.API.Joins
                 && pair.a.EndDate != pair.b.ExitDate;
         }
 
-        private static HeaderRecord BuildSameDayRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildSameDayRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -311,17 +310,17 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForSameDay(ReferenceRecord reference)
+        private static int GetQuantityForSameDay(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateCompletedDatePair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateCompletedDatePair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsCompletedWithMatchingDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsCompletedWithMatchingDate(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // A stay is flagged when its actual end date disagrees with either its own end date or
             // the reference date. One mismatch is enough.
@@ -330,7 +329,7 @@ namespace QUATEVIA.API.Joins
                 && (pair.a.ActEndDate != pair.a.EndDate || pair.a.ActEndDate != pair.b.ExitDate);
         }
 
-        private static HeaderRecord BuildCompletedDateRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildCompletedDateRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -344,17 +343,17 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForCompleted(ReferenceRecord reference)
+        private static int GetQuantityForCompleted(UnitStayRecord reference)
         {
             return reference.Sequence;
         }
 
-        private static JoinedPair<StayRecord, ReferenceRecord> CreateBlankLabelPair(StayRecord stay, ReferenceRecord reference)
+        private static JoinedPair<StayRecord, UnitStayRecord> CreateBlankLabelPair(StayRecord stay, UnitStayRecord reference)
         {
-            return new JoinedPair<StayRecord, ReferenceRecord>(stay, reference);
+            return new JoinedPair<StayRecord, UnitStayRecord>(stay, reference);
         }
 
-        private static bool IsBlankLabelOnDate(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static bool IsBlankLabelOnDate(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             // ExitMode must not be null, because Trim() is called before the emptiness test.
             // Whitespace-only values count as blank once trimmed.
@@ -363,7 +362,7 @@ namespace QUATEVIA.API.Joins
                 && string.IsNullOrEmpty(pair.a.ExitMode.Trim());
         }
 
-        private static HeaderRecord BuildBlankLabelRecord(JoinedPair<StayRecord, ReferenceRecord> pair)
+        private static HeaderRecord BuildBlankLabelRecord(JoinedPair<StayRecord, UnitStayRecord> pair)
         {
             HeaderRecord record = new HeaderRecord();
             record.Kind = pair.a.Sequence;
@@ -377,7 +376,7 @@ namespace QUATEVIA.API.Joins
             return stay.Sequence;
         }
 
-        private static int GetQuantityForBlankLabel(ReferenceRecord reference)
+        private static int GetQuantityForBlankLabel(UnitStayRecord reference)
         {
             return reference.Sequence;
         }

@@ -1,6 +1,6 @@
 using System;
 
-namespace w4xA6ZeqYEp1tLYRbw
+namespace Records.UnitStay
 {
 	/// <summary>
 	/// Field holder only; dates and codes are assigned by callers.
