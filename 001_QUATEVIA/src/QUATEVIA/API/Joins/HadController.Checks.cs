@@ -21,23 +21,23 @@ namespace QUATEVIA.API.Joins
             // Reset runs on every call, even when the data is already loaded and nothing below is
             // re-read.
             ReimbursementRecord.Reset();
-            // isActive is set only after every step succeeds. If a read throws, the next call
+            // isInitialized is set only after every step succeeds. If a read throws, the next call
             // retries and reloads just the fields still null; fields already assigned are kept.
-            if (!isActive) {
+            if (!isInitialized) {
                 // OfType keeps only lines parsed into the expected record type and drops null
                 // results, so unparsable lines vanish silently. Encoding.Default is the machine's
                 // ANSI code page.
-                if (items == null) { items = File.ReadAllLines(TraFile, Encoding.Default).Select(data => ParseMode(data)).OfType<ReimbursementRecord>().ToArray(); }
-                if (chargeRecords == null) { chargeRecords = File.ReadAllLines(AnoFile, Encoding.Default).Select(data => ParseUnit(data)).OfType<SummaryRecord>().ToArray(); }
-                if (columns == null) { columns = File.ReadAllLines(RapssFile, Encoding.Default).Select(data => ParseCategory(data)).OfType<ProcedureRecord>().ToArray(); }
-                if (diagnosisRecords == null) { BuildRecords(); }
-                if (forms == null) { BuildSecondaryRecords(); }
+                if (traRecords == null) { traRecords = File.ReadAllLines(TraFile, Encoding.Default).Select(data => ParseMode(data)).OfType<ReimbursementRecord>().ToArray(); }
+                if (anoRecords == null) { anoRecords = File.ReadAllLines(AnoFile, Encoding.Default).Select(data => ParseUnit(data)).OfType<SummaryRecord>().ToArray(); }
+                if (rapssRecords == null) { rapssRecords = File.ReadAllLines(RapssFile, Encoding.Default).Select(data => ParseCategory(data)).OfType<ProcedureRecord>().ToArray(); }
+                if (supplementRecords == null) { BuildRecords(); }
+                if (transferRecords == null) { BuildSecondaryRecords(); }
                 if (mainRecords == null) { LoadOrderedRows(); }
                 // The list is created before ParseLegFile runs. It is also the list every builder
                 // appends to, so EnsureDataLoaded must run before RunAllRecordBuilders, or
                 // AddRange hits a null list.
-                if (invoices == null) { invoices = new List<ActRecord>(); ParseLegFile(); }
-                isActive = true;
+                if (errorSegments == null) { errorSegments = new List<ActRecord>(); ParseLegFile(); }
+                isInitialized = true;
             }
         }
 
@@ -69,7 +69,7 @@ namespace QUATEVIA.API.Joins
             #region Body
             try
             {
-                // Each builder appends to invoices, so this call order is the order of the final
+                // Each builder appends to errorSegments, so this call order is the order of the final
                 // entries.
                 AppendMatchedEntriesFirst();
                 AppendMatchedEntriesSecond();
@@ -114,7 +114,7 @@ namespace QUATEVIA.API.Joins
                 var selected = from n in mainRecords
                                where HasEndDateAfterPeriod(n)
                                select BuildRecordCode1606(n);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {
@@ -131,7 +131,7 @@ namespace QUATEVIA.API.Joins
                 var selected = from n in mainRecords
                                where HasAltEndDateAfterPeriod(n)
                                select BuildRecordCode1618(n);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {
@@ -149,11 +149,11 @@ namespace QUATEVIA.API.Joins
                 // yield nothing. A key shared by several linked records yields one entry per
                 // match, so duplicate keys give duplicate entries.
                 var selected = from n in mainRecords
-                               join linked in diagnosisRecords on GetRecordKey2(n) equals GetLinkedRecordKey(linked)
+                               join linked in supplementRecords on GetRecordKey2(n) equals GetLinkedRecordKey(linked)
                                select MakeRecordPair(n, linked) into pair
                                where HasChangedStartUnit(pair)
                                select BuildPairRecordCode1630(pair);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {
@@ -169,11 +169,11 @@ namespace QUATEVIA.API.Joins
             {
                 // Same join shape as the first pass, matched on the count keys instead.
                 var selected = from n in mainRecords
-                               join linked in diagnosisRecords on GetRecordCount(n) equals GetLinkedRecordCount(linked)
+                               join linked in supplementRecords on GetRecordCount(n) equals GetLinkedRecordCount(linked)
                                select MakeCountPair(n, linked) into pair
                                where HasChangedEndUnit(pair)
                                select BuildPairRecordCode1642(pair);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {
@@ -188,11 +188,11 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var selected = from n in mainRecords
-                               join linked in diagnosisRecords on GetRecordTotal(n) equals GetLinkedRecordTotal(linked)
+                               join linked in supplementRecords on GetRecordTotal(n) equals GetLinkedRecordTotal(linked)
                                select MakeTotalPair(n, linked) into pair
                                where HasChangedSlotCode(pair)
                                select BuildPairRecordCode1654(pair);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {
@@ -207,11 +207,11 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var selected = from n in mainRecords
-                               join linked in diagnosisRecords on GetRecordSerial(n) equals GetLinkedRecordSerial(linked)
+                               join linked in supplementRecords on GetRecordSerial(n) equals GetLinkedRecordSerial(linked)
                                select MakeSerialPair(n, linked) into pair
                                where HasChangedTargetCode(pair)
                                select BuildPairRecordCode1666(pair);
-                invoices.AddRange(selected);
+                errorSegments.AddRange(selected);
             }
             catch (Exception exe)
             {

@@ -16,109 +16,109 @@ namespace QUATEVIA.API.Joins
     {
         public string Finess
         {
-            get { return labelText; }
-            set { labelText = value; }
+            get { return finess; }
+            set { finess = value; }
         }
 
         public int Period
         {
-            get { return pageIndex; }
-            set { pageIndex = value; }
+            get { return period; }
+            set { period = value; }
         }
 
         public int Year
         {
-            get { return pageSize; }
-            set { pageSize = value; }
+            get { return year; }
+            set { year = value; }
         }
 
         public bool IsInitialized
         {
-            get { return isActive; }
-            set { isActive = value; }
+            get { return isInitialized; }
+            set { isInitialized = value; }
         }
 
         public string RapssFile
         {
-            get { return filter; }
-            set { filter = value; }
+            get { return rapssFile; }
+            set { rapssFile = value; }
         }
 
         public string TraFile
         {
-            get { return sortKey; }
-            set { sortKey = value; }
+            get { return traFile; }
+            set { traFile = value; }
         }
 
         public string AnoFile
         {
-            get { return region; }
-            set { region = value; }
+            get { return anoFile; }
+            set { anoFile = value; }
         }
 
         public string LegFile
         {
-            get { return code; }
-            set { code = value; }
+            get { return legFile; }
+            set { legFile = value; }
         }
 
         public string ResultFile
         {
-            get { return owner; }
-            set { owner = value; }
+            get { return resultFile; }
+            set { resultFile = value; }
         }
 
         private void BuildRecords()
         {
-            ReimbursementRecord[] source = items;
+            ReimbursementRecord[] source = traRecords;
             // One maximum per primary key. Each item is then joined back to its group's maximum,
             // so only items that pass IsSequenceEnd become summaries.
             var groupMaxima = source.GroupBy(item => ReadPrimaryKey(item))
                 .Select(group => BuildGroupMax(group));
-            ReimbursementRecord[] allItems = items;
+            ReimbursementRecord[] allItems = traRecords;
             // An inner join: an item whose group key matches no maximum is dropped without error.
             var summaries = allItems
                 .Join(groupMaxima, item => ReadGroupKey(item), max => ReadGroupMax(max),
                     (item, max) => PairWithSequence(item, max))
                 .Where(pair => IsSequenceEnd(pair))
                 .Select(pair => ToSummary(pair));
-            ProcedureRecord[] entries = columns;
+            ProcedureRecord[] entries = rapssRecords;
             var records = summaries
                 .Join(entries, summary => ReadSummaryId(summary), entry => ReadEntryBd(entry),
                     (summary, entry) => PairWithEntry(summary, entry))
                 .Where(pair => IsSequenceOfSub(pair))
                 .Select(pair => BuildSequenceRecord(pair));
 
-            // The queries are deferred. ToArray runs them here against the current items and
-            // columns arrays.
-            diagnosisRecords = records.ToArray();
+            // The queries are deferred. ToArray runs them here against the current traRecords and
+            // rapssRecords arrays.
+            supplementRecords = records.ToArray();
         }
 
         private void BuildSecondaryRecords()
         {
-            ProcedureRecord[] source = columns;
+            ProcedureRecord[] source = rapssRecords;
             var codeGroups = source.GroupBy(entry => EntryKeyPair(entry))
                 .Select(group => BuildCodeGroup(group));
-            ProcedureRecord[] allEntries = columns;
+            ProcedureRecord[] allEntries = rapssRecords;
             var flatRecords = allEntries
                 .Join(codeGroups, entry => ReadEntryBdKey(entry), codeGroup => ReadNameGroupEnt(codeGroup),
                     (entry, codeGroup) => PairWithNameGroup(entry, codeGroup))
                 .Where(pair => IsNameGroupMatch(pair))
                 .Select(pair => ToFlatRecord(pair));
-            ReimbursementRecord[] allItems = items;
+            ReimbursementRecord[] allItems = traRecords;
             var results = flatRecords
                 .Join(allItems, flat => ReadFlatEnt(flat), item => ReadFirstAdSp(item),
                     (flat, item) => PairWithFlat(flat, item))
                 .Where(pair => IsFlatSousSeqMatch(pair))
                 .Select(pair => BuildResultRecord(pair));
 
-            forms = results.ToArray();
+            transferRecords = results.ToArray();
         }
 
         private void LoadOrderedRows()
         {
-            ReimbursementRecord[] allItems = items;
-            ProcedureRecord[] allEntries = columns;
+            ReimbursementRecord[] allItems = traRecords;
+            ProcedureRecord[] allEntries = rapssRecords;
 
             var combined = allItems
                 .Join(allEntries, item => ReadAdSpKey(item), entry => ReadBd(entry),
@@ -126,7 +126,7 @@ namespace QUATEVIA.API.Joins
                 .Where(pair => IsVnSjMatch(pair))
                 .Select(pair => BuildCombinedRecord(pair));
 
-            SummaryRecord[] summaries = chargeRecords;
+            SummaryRecord[] summaries = anoRecords;
             var outputs = combined
                 .Join(summaries, record => ReadCombinedEnt(record), summary => ReadSummaryAo(summary),
                     (record, summary) => BuildOutputRecord(record, summary));
@@ -158,7 +158,7 @@ namespace QUATEVIA.API.Joins
                 // phase. A line with no notes adds nothing.
                 foreach (var note in fileLine.LOF)
                 {
-                    invoices.Add(new ActRecord
+                    errorSegments.Add(new ActRecord
                     {
                         Sequence = sequence,
                         Rank = rank,

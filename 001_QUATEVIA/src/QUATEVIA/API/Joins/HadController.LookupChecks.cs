@@ -25,7 +25,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				ExtensionRecord[] b = mainRecords;
-				SupplementRecord[] g = diagnosisRecords;
+				SupplementRecord[] g = supplementRecords;
 				// Delegates are cached in fields on first use so later calls reuse the same
 				// instances.
 				Func<ExtensionRecord, int> k = OrderKeySelector14 ?? (OrderKeySelector14 = ReadRecordCode);
@@ -37,7 +37,7 @@ namespace QUATEVIA.API.Joins
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				// AddRange enumerates the query at once, so results reflect the arrays as they are
 				// at this call.
-				invoices.AddRange(collection);
+				errorSegments.AddRange(collection);
 			}
 			catch
 			{
@@ -46,7 +46,7 @@ namespace QUATEVIA.API.Joins
 		}
 
 		/// <summary>
-		/// Same join pattern against forms; records whose key has no form are dropped.
+		/// Same join pattern against transferRecords; records whose key has no transfer record are dropped.
 		/// </summary>
 		[MethodImpl(MethodImplOptions.NoInlining)]
 		private void CollectSecondaryLookupIssues()
@@ -54,7 +54,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				ExtensionRecord[] b = mainRecords;
-				TransferRecord[] g = forms;
+				TransferRecord[] g = transferRecords;
 				Func<ExtensionRecord, int> k = OrderKeySelector15 ?? (OrderKeySelector15 = ReadRecordSlot);
 				Func<TransferRecord, int> o = FormKeySelector1 ?? (FormKeySelector1 = ReadTargetSlot);
 				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector1 ?? (OrderFormJoinSelector1 = CreateRecordTargetPair);
@@ -62,7 +62,7 @@ namespace QUATEVIA.API.Joins
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter1 ?? (OrderFormFilter1 = HasClosingDateMismatch);
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector1 ?? (OrderFormInvoiceSelector1 = BuildResultEpsilon);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
-				invoices.AddRange(collection);
+				errorSegments.AddRange(collection);
 			}
 			catch
 			{
@@ -115,7 +115,7 @@ namespace QUATEVIA.API.Joins
 						// entry is reported against the previous record's Count.
 						if (segmentEnd != blockEnd)
 						{
-							invoices.Add(new ActRecord
+							errorSegments.Add(new ActRecord
 							{
 								Sequence = record.Sequence,
 								Rank = previousCount,
@@ -136,7 +136,7 @@ namespace QUATEVIA.API.Joins
 						{
 							if (record.Amount / 10000 != currentBlock)
 							{
-								invoices.Add(new ActRecord
+								errorSegments.Add(new ActRecord
 								{
 									Sequence = record.Sequence,
 									Rank = record.Count,
@@ -147,7 +147,7 @@ namespace QUATEVIA.API.Joins
 							}
 							if (record.FirstDate != blockStart)
 							{
-								invoices.Add(new ActRecord
+								errorSegments.Add(new ActRecord
 								{
 									Sequence = record.Sequence,
 									Rank = record.Count,
@@ -164,7 +164,7 @@ namespace QUATEVIA.API.Joins
 					segmentStart = segmentEnd.AddDays(1.0);
 					if (!flag && record.Amount % 10000 != position)
 					{
-						invoices.Add(new ActRecord
+						errorSegments.Add(new ActRecord
 						{
 							Sequence = record.Sequence,
 							Rank = record.Count,
@@ -175,7 +175,7 @@ namespace QUATEVIA.API.Joins
 					}
 					if (!flag && record.ClosingDate != segmentStart)
 					{
-						invoices.Add(new ActRecord
+						errorSegments.Add(new ActRecord
 						{
 							Sequence = record.Sequence,
 							Rank = record.Count,
@@ -206,7 +206,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				ExtensionRecord[] b = mainRecords;
-				SupplementRecord[] g = diagnosisRecords;
+				SupplementRecord[] g = supplementRecords;
 				Func<ExtensionRecord, int> k = OrderKeySelector16 ?? (OrderKeySelector16 = ReadRecordSerial);
 				Func<SupplementRecord, int> o = ReportKeySelector13 ?? (ReportKeySelector13 = ReadReferenceSerial);
 				Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> fst = OrderReportJoinSelector13 ?? (OrderReportJoinSelector13 = CreateRecordReferencePair);
@@ -214,7 +214,7 @@ namespace QUATEVIA.API.Joins
 				Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> func = OrderReportFilter13 ?? (OrderReportFilter13 = HasBlankComment);
 				Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> selector = OrderReportInvoiceSelector13 ?? (OrderReportInvoiceSelector13 = BuildResultZeta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
-				invoices.AddRange(collection);
+				errorSegments.AddRange(collection);
 			}
 			catch
 			{
@@ -231,7 +231,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				ExtensionRecord[] b = mainRecords;
-				TransferRecord[] g = forms;
+				TransferRecord[] g = transferRecords;
 				Func<ExtensionRecord, int> k = OrderKeySelector17 ?? (OrderKeySelector17 = ReadRecordAmount);
 				Func<TransferRecord, int> o = FormKeySelector2 ?? (FormKeySelector2 = ReadTargetAmount);
 				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector2 ?? (OrderFormJoinSelector2 = CreateTargetPairFromRecord);
@@ -239,7 +239,7 @@ namespace QUATEVIA.API.Joins
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter2 ?? (OrderFormFilter2 = HasLinkedTarget);
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector2 ?? (OrderFormInvoiceSelector2 = BuildResultEta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
-				invoices.AddRange(collection);
+				errorSegments.AddRange(collection);
 			}
 			catch
 			{
@@ -256,7 +256,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				ExtensionRecord[] b = mainRecords;
-				TransferRecord[] g = forms;
+				TransferRecord[] g = transferRecords;
 				Func<ExtensionRecord, int> k = OrderKeySelector18 ?? (OrderKeySelector18 = ReadRecordCount);
 				Func<TransferRecord, int> o = FormKeySelector3 ?? (FormKeySelector3 = ReadTargetCount);
 				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector3 ?? (OrderFormJoinSelector3 = CreateTargetPairForLink);
@@ -264,7 +264,7 @@ namespace QUATEVIA.API.Joins
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter3 ?? (OrderFormFilter3 = HasActiveTargetLink);
 				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector3 ?? (OrderFormInvoiceSelector3 = BuildResultTheta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
-				invoices.AddRange(collection);
+				errorSegments.AddRange(collection);
 			}
 			catch
 			{

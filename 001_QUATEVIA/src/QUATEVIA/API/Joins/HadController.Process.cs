@@ -12,7 +12,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				// Join is an inner join, so main records with no matching form add no row here.
-				invoices.AddRange(mainRecords.Join(forms, ReadRecordTotal, ReadTargetTotal, CreateTargetPairForOwner).Where(HasChangedOwner).Select(BuildResultIota));
+				errorSegments.AddRange(mainRecords.Join(transferRecords, ReadRecordTotal, ReadTargetTotal, CreateTargetPairForOwner).Where(HasChangedOwner).Select(BuildResultIota));
 			}
 			catch
 			{
@@ -24,7 +24,7 @@ namespace QUATEVIA.API.Joins
 		{
 			try
 			{
-				invoices.AddRange(mainRecords.Join(forms, ReadRecordTag, ReadTargetTag, CreateTargetPairForTag).Where(IsPendingMatch).Select(BuildMismatchRecord));
+				errorSegments.AddRange(mainRecords.Join(transferRecords, ReadRecordTag, ReadTargetTag, CreateTargetPairForTag).Where(IsPendingMatch).Select(BuildMismatchRecord));
 			}
 			catch
 			{
@@ -36,7 +36,7 @@ namespace QUATEVIA.API.Joins
 		{
 			try
 			{
-				invoices.AddRange(mainRecords.Join(forms, GetEntitySequence, GetTargetEntitySequence, CreateRecordPair).Where(IsPendingWithDifferentStatus).Select(BuildAlternateRecord));
+				errorSegments.AddRange(mainRecords.Join(transferRecords, GetEntitySequence, GetTargetEntitySequence, CreateRecordPair).Where(IsPendingWithDifferentStatus).Select(BuildAlternateRecord));
 			}
 			catch
 			{
@@ -48,7 +48,7 @@ namespace QUATEVIA.API.Joins
 		{
 			try
 			{
-				invoices.AddRange(mainRecords.Join(forms, GetEntitySequenceFallback, GetTargetEntitySequenceFallback, CreatePairOfRecords).Where(IsSameEntityWithDifferentStatus).Select(BuildThirdRecord));
+				errorSegments.AddRange(mainRecords.Join(transferRecords, GetEntitySequenceFallback, GetTargetEntitySequenceFallback, CreatePairOfRecords).Where(IsSameEntityWithDifferentStatus).Select(BuildThirdRecord));
 			}
 			catch
 			{
@@ -61,7 +61,7 @@ namespace QUATEVIA.API.Joins
 			try
 			{
 				// This adds one row per group that passes the filter, not one per record.
-				invoices.AddRange(mainRecords.GroupBy(ToSequenceKey).Select(CountGroupMembers).Where(HasMultipleMembers).Select(CreateGroupRecord));
+				errorSegments.AddRange(mainRecords.GroupBy(ToSequenceKey).Select(CountGroupMembers).Where(HasMultipleMembers).Select(CreateGroupRecord));
 			}
 			catch
 			{
@@ -97,13 +97,13 @@ namespace QUATEVIA.API.Joins
 			{
 				// Runs even when a step throws, so the loaded lists and collected rows are cleared
 				// after every run and the next call starts with these fields null.
-				items = null;
-				chargeRecords = null;
-				columns = null;
-				forms = null;
-				diagnosisRecords = null;
+				traRecords = null;
+				anoRecords = null;
+				rapssRecords = null;
+				transferRecords = null;
+				supplementRecords = null;
 				mainRecords = null;
-				invoices = null;
+				errorSegments = null;
 			}
 		}
 

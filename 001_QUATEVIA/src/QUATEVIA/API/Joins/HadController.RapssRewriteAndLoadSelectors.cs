@@ -40,8 +40,8 @@ namespace QUATEVIA.API.Joins
                 writerRAPSS = new StreamWriter(String.Format("{0}2", this.RapssFile), false, Encoding.Default);   // false : overwrite file;
 
                 // numéros des lignes RAPSS à tronquer
-                List<int> lst_no_sejours = this.invoices
-                    .Join(this.items, GetRecordEntitySequenceLast, GetRowNumber, PairRecordWithRow)
+                List<int> lst_no_sejours = this.errorSegments
+                    .Join(this.traRecords, GetRecordEntitySequenceLast, GetRowNumber, PairRecordWithRow)
                     .Where(IsValidDatedRecord)
                     .Select(CreateLigatureError)
                     .Where(IsBlockingErrorCode)

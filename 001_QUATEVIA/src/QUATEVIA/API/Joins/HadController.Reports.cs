@@ -27,10 +27,10 @@ namespace QUATEVIA.API.Joins
                 tcw = new StreamWriter(String.Format("{0}2", ResultFile), false, System.Text.Encoding.Default);
 
 
-                // Inner join, so an invoice record with no main record of the same entry and
-                // billing sequence gives no line. An invoice record matching several main records
+                // Inner join, so an error segment with no main record of the same entry and
+                // billing sequence gives no line. An error segment matching several main records
                 // appears that many times in its group.
-                var groups = from le_segment in invoices
+                var groups = from le_segment in errorSegments
                              join err_f in mainRecords on le_segment.Sequence equals err_f.Sequence
                              where le_segment.Rank == err_f.Count
                              group le_segment by new
@@ -122,7 +122,7 @@ namespace QUATEVIA.API.Joins
 
 
                 // Same join as the summary, with the billing number added to the key.
-                var groups = from le_segment in invoices
+                var groups = from le_segment in errorSegments
                              join err_f in mainRecords on le_segment.Sequence equals err_f.Sequence
                              where le_segment.Rank == err_f.Count
                              group le_segment by new

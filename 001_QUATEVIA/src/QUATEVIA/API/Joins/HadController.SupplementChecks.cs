@@ -18,11 +18,11 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
+                var supplements = supplementRecords;
                 // Inner join: a main record with no supplement on the same key yields no pair and
                 // so no finding. A key shared by several records on either side yields one pair
                 // per combination, so duplicate keys can give repeated findings.
-                invoices.AddRange(records.Join(supplements, GetRecordSequence, GetLinkedRecordSequence, MakeSequencePair)
+                errorSegments.AddRange(records.Join(supplements, GetRecordSequence, GetLinkedRecordSequence, MakeSequencePair)
                     .Where(HasChangedOriginCode)
                     .Select(BuildPairRecordCode1678));
             }
@@ -40,10 +40,10 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
+                var supplements = supplementRecords;
                 // The query is lazy and runs only when AddRange enumerates it, so both lists are
                 // read at this point.
-                invoices.AddRange(records.Join(supplements, GetRecordIndex, GetLinkedRecordIndex, MakeIndexPair)
+                errorSegments.AddRange(records.Join(supplements, GetRecordIndex, GetLinkedRecordIndex, MakeIndexPair)
                     .Where(HasChangedEndDate)
                     .Select(BuildPairRecordCode1690));
             }
@@ -59,8 +59,8 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
-                invoices.AddRange(records.Join(supplements, GetRecordOrdinal, GetLinkedRecordOrdinal, MakeOrdinalPair)
+                var supplements = supplementRecords;
+                errorSegments.AddRange(records.Join(supplements, GetRecordOrdinal, GetLinkedRecordOrdinal, MakeOrdinalPair)
                     .Where(HasChangedDestination)
                     .Select(BuildPairRecordCode1702));
             }
@@ -76,8 +76,8 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
-                invoices.AddRange(records.Join(supplements, GetRecordNumber, GetLinkedRecordNumber, MakeNumberPair)
+                var supplements = supplementRecords;
+                errorSegments.AddRange(records.Join(supplements, GetRecordNumber, GetLinkedRecordNumber, MakeNumberPair)
                     .Where(HasDoubledStayUnit)
                     .Select(BuildPairRecordCode1714));
             }
@@ -93,8 +93,8 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
-                invoices.AddRange(records.Join(supplements, GetRecordCode, GetLinkedRecordCode, CreateRecordPair)
+                var supplements = supplementRecords;
+                errorSegments.AddRange(records.Join(supplements, GetRecordCode, GetLinkedRecordCode, CreateRecordPair)
                     .Where(HasUnsettledDate)
                     .Select(BuildResultAlpha));
             }
@@ -110,10 +110,10 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
+                var supplements = supplementRecords;
                 // Each check only appends. Nothing here clears the list, so running a check twice
                 // adds its findings twice.
-                invoices.AddRange(records.Join(supplements, GetRecordKey, GetReferenceKey, CreateRecordPairCopy)
+                errorSegments.AddRange(records.Join(supplements, GetRecordKey, GetReferenceKey, CreateRecordPairCopy)
                     .Where(HasMatchingCloseDate)
                     .Select(BuildResultBeta));
             }
@@ -129,8 +129,8 @@ namespace QUATEVIA.API.Joins
             try
             {
                 var records = mainRecords;
-                var supplements = diagnosisRecords;
-                invoices.AddRange(records.Join(supplements, ReadRecordKey, ReadReferenceKey, CreateRecordPairFromSource)
+                var supplements = supplementRecords;
+                errorSegments.AddRange(records.Join(supplements, ReadRecordKey, ReadReferenceKey, CreateRecordPairFromSource)
                     .Where(MatchesPeriodYear)
                     .Select(BuildResultGamma));
             }

@@ -12,26 +12,26 @@ namespace QUATEVIA.API.Joins
 {
     public partial class HadController : IHadController
     {
-        private string labelText;
-        private int pageIndex;
-        private int pageSize;
-        private string filter;
-        private string sortKey;
-        private string region;
-        private string code;
-        private string owner;
-        private bool isActive;
-        private ReimbursementRecord[] items;
-        private SummaryRecord[] chargeRecords;
-        private ProcedureRecord[] columns;
-        private TransferRecord[] forms;
-        private SupplementRecord[] diagnosisRecords;
+        private string finess;
+        private int period;
+        private int year;
+        private string rapssFile;
+        private string traFile;
+        private string anoFile;
+        private string legFile;
+        private string resultFile;
+        private bool isInitialized;
+        private ReimbursementRecord[] traRecords;
+        private SummaryRecord[] anoRecords;
+        private ProcedureRecord[] rapssRecords;
+        private TransferRecord[] transferRecords;
+        private SupplementRecord[] supplementRecords;
         private ExtensionRecord[] mainRecords;
         /// <summary>
         /// Act records go in a List so they can be appended as they are built; the loaded record
         /// arrays above have a fixed size.
         /// </summary>
-        private List<ActRecord> invoices;
+        private List<ActRecord> errorSegments;
 
         /// <summary>
         /// Delegates the lookup checks cache on first use, grouped by type.

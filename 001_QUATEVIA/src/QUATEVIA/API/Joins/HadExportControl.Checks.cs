@@ -12,15 +12,15 @@ namespace QUATEVIA.API.Joins
     partial class HadExportControl
     {
 	    /// <summary>
-	    /// Pairs each stay row with every stock entry that has an equal key. A row with no matching
+	    /// Pairs each stay row with every unit stay record that has an equal key. A row with no matching
 	    /// entry yields nothing, and a row matching several entries yields several pairs.
 	    /// </summary>
 	    private void AddPeriodMatches()
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var entries = this.stockEntries;
+			    var rows = this.stayRecords;
+			    var entries = this.unitStayRecords;
 			    // Delegates are built once and cached in fields, so repeated runs reuse them
 			    // instead of allocating new ones.
 			    if (this.productRowStockCountNine == null)
@@ -47,8 +47,8 @@ namespace QUATEVIA.API.Joins
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockJoinProjectionTen);
 			    // The join, filter and projection are lazy and only run here. The lists are read
-			    // at this point, and findings added before an exception stay in invoiceLines.
-			    this.invoiceLines.AddRange(records);
+			    // at this point, and findings added before an exception stay in errorSegments.
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
@@ -61,12 +61,12 @@ namespace QUATEVIA.API.Joins
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
+			    var rows = this.stayRecords;
 			    if (this.productStockGroupKey == null)
 			    {
 				    this.productStockGroupKey = new Func<StayRecord, CompositeKey<int, int>>(BuildGroupKey);
 			    }
-			    // Groups come out in order of their key's first occurrence in productRows.
+			    // Groups come out in order of their key's first occurrence in stayRecords.
 			    var groups = System.Linq.Enumerable.GroupBy(rows, this.productStockGroupKey);
 			    if (this.productStockGroupProjection == null)
 			    {
@@ -83,7 +83,7 @@ namespace QUATEVIA.API.Joins
 				    this.productStockGroupTitle = new Func<GroupCount<System.Linq.IGrouping<CompositeKey<int, int>, StayRecord>, int>, HeaderRecord>(BuildGroupedItemRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(duplicates, this.productStockGroupTitle);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
@@ -92,8 +92,8 @@ namespace QUATEVIA.API.Joins
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var entries = this.stockEntries;
+			    var rows = this.stayRecords;
+			    var entries = this.unitStayRecords;
 			    if (this.productRowGroupCount == null)
 			    {
 				    this.productRowGroupCount = new Func<StayRecord, int>(GetSequenceForSameDay);
@@ -117,7 +117,7 @@ namespace QUATEVIA.API.Joins
 				    this.productStockGroupJoinProjection = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildCompletedDateRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjection);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
@@ -126,8 +126,8 @@ namespace QUATEVIA.API.Joins
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var entries = this.stockEntries;
+			    var rows = this.stayRecords;
+			    var entries = this.unitStayRecords;
 			    if (this.productRowGroupTotal == null)
 			    {
 				    this.productRowGroupTotal = new Func<StayRecord, int>(GetSequenceForCompleted);
@@ -151,13 +151,13 @@ namespace QUATEVIA.API.Joins
 				    this.productStockGroupJoinProjectionTwo = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildBlankLabelRecord);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionTwo);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
 
 	    /// <summary>
-	    /// Walks productRows in their stored order and checks each Sequence for continuity. Age
+	    /// Walks stayRecords in their stored order and checks each Sequence for continuity. Age
 	    /// holds a group number (Age/10000) and an index inside the group (Age%10000), so Age 20003
 	    /// is group 2, index 3. Each break in the chain adds one finding for that row.
 	    /// </summary>
@@ -174,7 +174,7 @@ namespace QUATEVIA.API.Joins
 			    DateTime expectedActStart = Utils.DATE_DEB_DEFAUT, previousActEnd = Utils.DATE_FIN_DEFAUT;
 			    // Rows must arrive grouped by Sequence and ordered by Age. Otherwise one Sequence
 			    // is reset several times and the continuity checks compare unrelated rows.
-			    foreach (var row in this.productRows)
+			    foreach (var row in this.stayRecords)
 			    {
 				    // On a new Sequence, all expectations are taken from its first row, so that
 				    // row is never reported by the checks below.
@@ -197,7 +197,7 @@ namespace QUATEVIA.API.Joins
 					    // EndDate.
 					    if(previousActEnd!=groupEnd)
 					    {
-						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(504)});
+						    this.errorSegments.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(504)});
 					    }
 					    // Groups are expected to step by one. After group 1 the next row must be
 					    // group 2, or finding 516 is added.
@@ -212,11 +212,11 @@ namespace QUATEVIA.API.Joins
 					    {
 						    if(row.Age/10000!=currentGroup)
 						    {
-							    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(516)});
+							    this.errorSegments.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(516)});
 						    }
 						    if(row.StartDate!=expectedStart)
 						    {
-							    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(528)});
+							    this.errorSegments.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(528)});
 						    }
 					    }
 					    groupEnd=row.EndDate;
@@ -231,13 +231,13 @@ namespace QUATEVIA.API.Joins
 					    // row, restarting at 1 in each new group.
 					    if(row.Age%10000!=expectedIndex)
 					    {
-						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(540)});
+						    this.errorSegments.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(540)});
 					    }
 					    // Each act must start the day after the previous row's act ended, also
 					    // across a group change.
 					    if(row.ActStartDate!=expectedActStart)
 					    {
-						    this.invoiceLines.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(552)});
+						    this.errorSegments.Add(new HeaderRecord { Kind=row.Sequence,Version=row.Age,Title=LocalizedText.CodeMapper.GetText(552)});
 					    }
 				    }
 				    expectedIndex++;
@@ -252,8 +252,8 @@ namespace QUATEVIA.API.Joins
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var entries = this.stockEntries;
+			    var rows = this.stayRecords;
+			    var entries = this.unitStayRecords;
 			    if (this.productRowGroupSum == null)
 			    {
 				    this.productRowGroupSum = new Func<StayRecord, int>(GetSequenceForBlankLabel);
@@ -277,21 +277,21 @@ namespace QUATEVIA.API.Joins
 				    this.productStockGroupJoinProjectionThree = new Func<JoinedPair<StayRecord, UnitStayRecord>, HeaderRecord>(BuildStartDateHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productStockGroupJoinProjectionThree);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
 
 	    /// <summary>
-	    /// Same join pattern as the stock checks, but against the episode records in shipmentItems.
+	    /// Same join pattern as the unit stay checks, but against the episode records in episodeRecords.
 	    /// Stay rows whose key matches no episode are not reported here.
 	    /// </summary>
 	    private void AddSlotMatches()
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var items = this.shipmentItems;
+			    var rows = this.stayRecords;
+			    var items = this.episodeRecords;
 			    if (this.productRowGroupMax == null)
 			    {
 				    this.productRowGroupMax = new Func<StayRecord, int>(StayKeyForAdmission);
@@ -315,7 +315,7 @@ namespace QUATEVIA.API.Joins
 				    this.productShipmentJoinProjection = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildAdmissionHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjection);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }
@@ -328,8 +328,8 @@ namespace QUATEVIA.API.Joins
 	    {
 		    try
 		    {
-			    var rows = this.productRows;
-			    var items = this.shipmentItems;
+			    var rows = this.stayRecords;
+			    var items = this.episodeRecords;
 			    if (this.productRowShipmentCount == null)
 			    {
 				    this.productRowShipmentCount = new Func<StayRecord, int>(StayKeyForDischarge);
@@ -353,7 +353,7 @@ namespace QUATEVIA.API.Joins
 				    this.productShipmentJoinProjectionTwo = new Func<JoinedPair<StayRecord, EpisodeRecord>, HeaderRecord>(BuildDischargeHeader);
 			    }
 			    var records = System.Linq.Enumerable.Select(matches, this.productShipmentJoinProjectionTwo);
-			    this.invoiceLines.AddRange(records);
+			    this.errorSegments.AddRange(records);
 		    }
 		    catch { throw; }
 	    }

@@ -74,8 +74,8 @@ namespace QUATEVIA.API.Joins
                 // still closed in finally.
                 srwpmsi = new StreamWriter(String.Format(ANO_PMSI_FILE, ResultFile), false, Encoding.Default);
 
-                var rJoin = from ssu in invoiceLines
-                            join ps in productRows
+                var rJoin = from ssu in errorSegments
+                            join ps in stayRecords
                             on GetGroupNumber(ssu) equals GetDetailIdentifier(ps)
                             select PairGroupWithDetail(ssu, ps);
 
@@ -140,8 +140,8 @@ namespace QUATEVIA.API.Joins
                 strd = new StreamReader(RapssFile, Encoding.Default);
                 strfile_w2 = new StreamWriter(string.Format(NEW_RAP_FILE, RapssFile), false, Encoding.Default);
 
-                var rGPP = from frg in invoiceLines
-                           join frd in pageRecords
+                var rGPP = from frg in errorSegments
+                           join frd in traRecords
                            on GetItemNumber(frg) equals GetMovementLevel(frd)
                            select PairItemWithMovement(frg, frd);
 
@@ -204,7 +204,7 @@ namespace QUATEVIA.API.Joins
             }
         }
         /// <summary>
-        /// Every check only appends to invoiceLines. The writers read that list, so all checks have
+        /// Every check only appends to errorSegments. The writers read that list, so all checks have
         /// to run before them. Calling a check twice adds its anomalies twice.
         /// </summary>
         private void RunControls()
@@ -265,11 +265,11 @@ namespace QUATEVIA.API.Joins
         {
             try
             {
-                // AddRange enumerates the query at once, so the rows are taken from productRows as
+                // AddRange enumerates the query at once, so the rows are taken from stayRecords as
                 // it is now. Each matching row gives one anomaly with the fixed DGF code.
-                var anomalies = productRows.Where(IsExitAfterPeriod).Select(CreateExitItem);
+                var anomalies = stayRecords.Where(IsExitAfterPeriod).Select(CreateExitItem);
 
-                invoiceLines.AddRange(anomalies);
+                errorSegments.AddRange(anomalies);
             }
             catch
             {
@@ -282,9 +282,9 @@ namespace QUATEVIA.API.Joins
             try
             {
 
-                var anomalies = productRows.Where(IsDischargeAfterPeriod).Select(CreateDischargeItem);
+                var anomalies = stayRecords.Where(IsDischargeAfterPeriod).Select(CreateDischargeItem);
 
-                invoiceLines.AddRange(anomalies);
+                errorSegments.AddRange(anomalies);
             }
             catch
             {
@@ -295,15 +295,15 @@ namespace QUATEVIA.API.Joins
         {
             try
             {
-                // One anomaly per joined pair, so several stock entries for one stay give several
+                // One anomaly per joined pair, so several unit stay records for one stay give several
                 // anomalies.
-                var anomalies = from row in productRows
-                              join stock in stockEntries on GetDetailOrder(row) equals GetProgramOrder(stock)
+                var anomalies = from row in stayRecords
+                              join stock in unitStayRecords on GetDetailOrder(row) equals GetProgramOrder(stock)
                               select PairDetailWithProgram(row, stock) into pair
                               where DiffersFromProgram(pair)
                               select CreateItemFromProgram(pair);
 
-                invoiceLines.AddRange(anomalies);
+                errorSegments.AddRange(anomalies);
             }
             catch
             {

@@ -19,36 +19,36 @@ namespace QUATEVIA.API.Joins
     public partial class HadExportControl : IHadController
     {
 
-        public string Finess { get { return pageTitle; } set { pageTitle = value; } }
-        public Int32 Period { get { return pageCount; } set { pageCount = value; } }
-        public Int32 Year { get { return pageLimit; } set { pageLimit = value; } }
+        public string Finess { get { return finess; } set { finess = value; } }
+        public Int32 Period { get { return period; } set { period = value; } }
+        public Int32 Year { get { return year; } set { year = value; } }
 
-        public Boolean IsInitialized { get { return isPublished; } set { isPublished = value; } }
+        public Boolean IsInitialized { get { return isInitialized; } set { isInitialized = value; } }
 
-        public String RapssFile { get { return author; } set { author = value; } }
-        public String TraFile { get { return category; } set { category = value; } }
-        public String AnoFile { get { return language; } set { language = value; } }
-        public String LegFile { get { return region; } set { region = value; } }
-        public String ResultFile { get { return sourceUrl; } set { sourceUrl = value; } }
+        public String RapssFile { get { return rapssFile; } set { rapssFile = value; } }
+        public String TraFile { get { return traFile; } set { traFile = value; } }
+        public String AnoFile { get { return anoFile; } set { anoFile = value; } }
+        public String LegFile { get { return legFile; } set { legFile = value; } }
+        public String ResultFile { get { return resultFile; } set { resultFile = value; } }
 
         private void BuildSummaries()
         {
             // Computes one maximum sequence per group. The join below keeps only the rows that
             // match it.
             IEnumerable<Pair<int, int>> t_max =
-                pageRecords
+                traRecords
                 .GroupBy(SelectStayOrder)
                 .Select(MaxSequenceByGroup);
 
             var t_rows =
-                pageRecords
+                traRecords
                 .Join(t_max, SelectStayNumber, GetSequenceMax, PairBillingWithMax)
                 .Where(MatchesSequenceMax)
                 .Select(ToStayRow);
 
-            stockEntries =
+            unitStayRecords =
                 t_rows
-                .Join(orderLines, GetStayRowKey, SelectSubStayId, PairStayRowWithDetail)
+                .Join(rapssRecords, GetStayRowKey, SelectSubStayId, PairStayRowWithDetail)
                 .Where(MatchesSubStay)
                 .Select(ToHadRecord)
                 .ToArray();
@@ -57,19 +57,19 @@ namespace QUATEVIA.API.Joins
         private void BuildTallies()
         {
             IEnumerable<GroupMaxRow<int, string, string>> t_groups =
-                orderLines
+                rapssRecords
                 .GroupBy(ToDetailKey)
                 .Select(ToGroupMaxRow);
 
             var t_stays =
-                orderLines
+                rapssRecords
                 .Join(t_groups, SelectDetailId, GetGroupNumber, PairDetailWithGroup)
                 .Where(MatchesGroupKey)
                 .Select(ToStaySummary);
 
-            shipmentItems =
+            episodeRecords =
                 t_stays
-                .Join(pageRecords, GetStayNumber, GetUnitCode, PairStayWithMovement)
+                .Join(traRecords, GetStayNumber, GetUnitCode, PairStayWithMovement)
                 .Where(MatchesSequence)
                 .Select(ToHadRow)
                 .ToArray();
@@ -78,16 +78,16 @@ namespace QUATEVIA.API.Joins
         private void BuildOutcomes()
         {
             var t_rows =
-                pageRecords
-                .Join(orderLines, GetMovementUnit, GetLineIndex, PairMovementWithLine)
+                traRecords
+                .Join(rapssRecords, GetMovementUnit, GetLineIndex, PairMovementWithLine)
                 .Where(MatchesEntryDate)
                 .Select(ToWideRow);
 
             // An inner join, so rows with no matching transfer are dropped. Sorting by stay and
             // then sequence fixes the output order.
-            productRows =
+            stayRecords =
                 t_rows
-                .Join(itemRecords, GetWideStayNumber, GetTransferOrder, ToStayDetail)
+                .Join(anoRecords, GetWideStayNumber, GetTransferOrder, ToStayDetail)
                 .OrderBy(GetStayDetailNumber)
                 .ThenBy(GetDetailSequence)
                 .ToArray();
@@ -106,7 +106,7 @@ namespace QUATEVIA.API.Joins
                 int t_Qte = Convert.ToInt32(t_l.ID.Substring(20, 8));
                 foreach (string t_LOL in t_l.LOF)
                 {
-                    invoiceLines.Add(new HeaderRecord
+                    errorSegments.Add(new HeaderRecord
                     {
                         Kind = t_RSS,
                         Version = t_Qte,
@@ -120,49 +120,49 @@ namespace QUATEVIA.API.Joins
         {
             // Runs on every call, including calls made after initialisation has finished.
             BillingRecord.Reset();
-            if (!isPublished)
+            if (!isInitialized)
             {
                 // Each cache is built only while it is still null, so arrays assigned beforehand
                 // are kept. The three raw arrays must be filled before the Build steps, which join
                 // them.
-                if (pageRecords == null)
+                if (traRecords == null)
                 {
                     string[] t_tra = File.ReadAllLines(TraFile, Encoding.Default);
                     // OfType drops null parser results along with any other type, so unparsed
                     // lines are skipped.
-                    pageRecords = t_tra.Select(ParseMovement).OfType<BillingRecord>().ToArray();
+                    traRecords = t_tra.Select(ParseMovement).OfType<BillingRecord>().ToArray();
                 }
-                if (itemRecords == null)
+                if (anoRecords == null)
                 {
                     string[] t_ano = File.ReadAllLines(AnoFile, Encoding.Default);
-                    itemRecords = t_ano.Select(ParseTransfer).OfType<SummaryRecord>().ToArray();
+                    anoRecords = t_ano.Select(ParseTransfer).OfType<SummaryRecord>().ToArray();
                 }
-                if (orderLines == null)
+                if (rapssRecords == null)
                 {
                     string[] t_et = File.ReadAllLines(RapssFile, Encoding.Default);
-                    orderLines = t_et.Select(ParseStayLine).OfType<DiagnosisRecord>().ToArray();
+                    rapssRecords = t_et.Select(ParseStayLine).OfType<DiagnosisRecord>().ToArray();
                 }
-                if (stockEntries == null)
+                if (unitStayRecords == null)
                 {
                     BuildSummaries();
                 }
-                if (shipmentItems == null)
+                if (episodeRecords == null)
                 {
                     BuildTallies();
                 }
-                if (productRows == null)
+                if (stayRecords == null)
                 {
                     BuildOutcomes();
                 }
-                if (invoiceLines == null)
+                if (errorSegments == null)
                 {
                     // LoadRecords appends to this list, so it must exist first.
-                    invoiceLines = new List<HeaderRecord>();
+                    errorSegments = new List<HeaderRecord>();
                     LoadRecords();
                 }
                 // Set only after every step succeeds. If a file read throws, the next call retries
                 // and keeps the arrays already loaded.
-                isPublished = true;
+                isInitialized = true;
             }
         }
     }

@@ -14,9 +14,9 @@ namespace QUATEVIA.API.Joins
         	// The bare rethrow passes any exception from the join, filter or builders to the
         	// caller with its original stack.
         	try {
-            var c = productRows;
-            var w = stockEntries;
-            // This is an inner join. A product row with no stock entry of equal position is
+            var c = stayRecords;
+            var w = unitStayRecords;
+            // This is an inner join. A stay record with no unit stay record of equal position is
             // dropped. A row matching several entries yields one pair per match, so duplicate keys
             // multiply output lines. Keys are compared with default equality.
             var s = c.Join(w, p => GetDetailPosition(p), 
@@ -26,100 +26,100 @@ namespace QUATEVIA.API.Joins
             // The query is deferred, so nothing is joined, filtered or built until AddRange
             // enumerates it here. Both sources are therefore read at this point, not when the
             // query is declared.
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsSecond()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             // This has the same join shape as the first step but is keyed on location. Each later
             // step repeats the pattern with its own key pair, filter and record builder.
             var s = c.Join(w, p => GetDetailLocation(p),
                 p => GetProgramLocation(p), (p, q) => CreatePrimaryKeyPair(p, q));
             var a = s.Where(r => IsPrimaryKeyChanged(r))
                 .Select(t => BuildPrimaryKeyRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsThird()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForPrimary(p),
                 p => GetQuantityForPrimary(p), (p, q) => CreateSecondaryKeyPair(p, q));
             var a = s.Where(r => IsSecondaryKeyChanged(r))
                 .Select(t => BuildSecondaryKeyRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsFourth()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForSecondary(p),
                 p => GetQuantityForSecondary(p), (p, q) => CreateTertiaryCodePair(p, q));
             var a = s.Where(r => IsTertiaryCodeChanged(r))
                 .Select(t => BuildTertiaryCodeRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsFifth()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForTertiary(p),
                 p => GetQuantityForTertiary(p), (p, q) => CreateEndDatePair(p, q));
             var a = s.Where(r => HasValidEndDateChanged(r))
                 .Select(t => BuildEndDateRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsSixth()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForEndDate(p),
                 p => GetQuantityForEndDate(p), (p, q) => CreateDestinationPair(p, q));
             var a = s.Where(r => HasValidDestinationChanged(r))
                 .Select(t => BuildDestinationRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsSeventh()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForDestination(p),
                 p => GetQuantityForDestination(p), (p, q) => CreateOpenDatePair(p, q));
             var a = s.Where(r => IsPendingWithOpenDate(r))
                 .Select(t => BuildOpenDateRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void AppendJoinedRowsEighth()
         {
         	try {
-            var c = productRows;
-            var w = stockEntries;
+            var c = stayRecords;
+            var w = unitStayRecords;
             var s = c.Join(w, p => GetSequenceForOpenDate(p),
                 p => GetQuantityForOpenDate(p), (p, q) => CreateActiveDatePair(p, q));
             var a = s.Where(r => IsActiveWithMatchingDate(r))
                 .Select(t => BuildActiveDateRecord(t));
-            invoiceLines.AddRange(a);
+            errorSegments.AddRange(a);
             } catch { throw; }
         }
     }

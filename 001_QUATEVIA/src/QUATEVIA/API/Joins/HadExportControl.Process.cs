@@ -17,7 +17,7 @@ namespace QUATEVIA.API.Joins {
 
     public partial class HadExportControl : IHadController {    
 			/// <summary>
-			/// Runs one stay/episode join and appends its matches to invoiceLines. Each call adds
+			/// Runs one stay/episode join and appends its matches to errorSegments. Each call adds
 			/// rows again, so calling it twice duplicates output.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
@@ -43,13 +43,13 @@ namespace QUATEVIA.API.Joins {
 				// This is an inner join, so stays with no episode under the same key produce
 				// nothing, and a key shared by several episodes yields one pair per match. Nothing
 				// runs until AddRange enumerates it.
-				IEnumerable<HeaderRecord> t = productRows
-					.Join(shipmentItems, productRowShipmentTotal, shipmentItemTotal, productShipmentJoinThree)
+				IEnumerable<HeaderRecord> t = stayRecords
+					.Join(episodeRecords, productRowShipmentTotal, shipmentItemTotal, productShipmentJoinThree)
 					.Where(productShipmentJoinFilterThree)
 					.Select(productShipmentJoinProjectionThree);
 				// The filter and projection run here, so an exception from a key selector or
 				// projection surfaces at this call.
-				invoiceLines.AddRange(t);
+				errorSegments.AddRange(t);
 			} catch {
 				throw;
 			}    
@@ -77,11 +77,11 @@ namespace QUATEVIA.API.Joins {
 				if (productShipmentJoinProjectionFour == null) {
 					productShipmentJoinProjectionFour = BuildDestinationHeader;
 				}
-				IEnumerable<HeaderRecord> t = productRows
-					.Join(shipmentItems, productRowShipmentMax, shipmentItemMax, productShipmentJoinFour)
+				IEnumerable<HeaderRecord> t = stayRecords
+					.Join(episodeRecords, productRowShipmentMax, shipmentItemMax, productShipmentJoinFour)
 					.Where(productShipmentJoinFilterFour)
 					.Select(productShipmentJoinProjectionFour);
-				invoiceLines.AddRange(t);
+				errorSegments.AddRange(t);
 			} catch {
 				throw;
 			}    
@@ -105,11 +105,11 @@ namespace QUATEVIA.API.Joins {
 				if (productShipmentJoinProjectionFive == null) {
 					productShipmentJoinProjectionFive = BuildUnitHeader;
 				}
-				IEnumerable<HeaderRecord> t = productRows
-					.Join(shipmentItems, productRowShipmentMin, shipmentItemMin, productShipmentJoinFive)
+				IEnumerable<HeaderRecord> t = stayRecords
+					.Join(episodeRecords, productRowShipmentMin, shipmentItemMin, productShipmentJoinFive)
 					.Where(productShipmentJoinFilterFive)
 					.Select(productShipmentJoinProjectionFive);
-				invoiceLines.AddRange(t);
+				errorSegments.AddRange(t);
 			} catch {
 				throw;
 			}    
@@ -133,11 +133,11 @@ namespace QUATEVIA.API.Joins {
 				if (productShipmentJoinProjectionSix == null) {
 					productShipmentJoinProjectionSix = BuildModeHeader;
 				}
-				IEnumerable<HeaderRecord> t = productRows
-					.Join(shipmentItems, productRowShipmentAverage, shipmentItemAverage, productShipmentJoinSix)
+				IEnumerable<HeaderRecord> t = stayRecords
+					.Join(episodeRecords, productRowShipmentAverage, shipmentItemAverage, productShipmentJoinSix)
 					.Where(productShipmentJoinFilterSix)
 					.Select(productShipmentJoinProjectionSix);
-				invoiceLines.AddRange(t);
+				errorSegments.AddRange(t);
 			} catch {
 				throw;
 			}    
@@ -161,11 +161,11 @@ namespace QUATEVIA.API.Joins {
 				if (productShipmentJoinProjectionSeven == null) {
 					productShipmentJoinProjectionSeven = BuildActStartHeader;
 				}
-				IEnumerable<HeaderRecord> t = productRows
-					.Join(shipmentItems, productRowShipmentSeven, shipmentItemSeven, productShipmentJoinSeven)
+				IEnumerable<HeaderRecord> t = stayRecords
+					.Join(episodeRecords, productRowShipmentSeven, shipmentItemSeven, productShipmentJoinSeven)
 					.Where(productShipmentJoinFilterSeven)
 					.Select(productShipmentJoinProjectionSeven);
-				invoiceLines.AddRange(t);
+				errorSegments.AddRange(t);
 			} catch {
 				throw;
 			}    
@@ -189,13 +189,13 @@ namespace QUATEVIA.API.Joins {
 					// These run on success and on failure, so every source and output list is null
 					// once Process returns or throws. Anything that reads them must run inside
 					// Process.
-					pageRecords   = null;
-					itemRecords = null;
-					orderLines  = null;
-					shipmentItems        = null;
-					stockEntries     = null;
-					productRows    = null;
-					invoiceLines    = null;
+					traRecords   = null;
+					anoRecords = null;
+					rapssRecords  = null;
+					episodeRecords        = null;
+					unitStayRecords     = null;
+					stayRecords    = null;
+					errorSegments    = null;
 				}
 			}
 

@@ -13,44 +13,44 @@ namespace QUATEVIA.API.Joins
 {
     public partial class HadExportControl : IHadController
     {
-        private string pageTitle;
+        private string finess;
 
-        private int pageCount;
+        private int period;
 
-        private int pageLimit;
+        private int year;
 
-        private string author;
+        private string rapssFile;
 
-        private string category;
+        private string traFile;
 
-        private string language;
+        private string anoFile;
 
-        private string region;
+        private string legFile;
 
-        private string sourceUrl;
+        private string resultFile;
 
-        private bool isPublished;
+        private bool isInitialized;
 
         /// <summary>
         /// Loaded record sets, one array per record type: billing, summary, diagnosis, episode,
-        /// stock and stay.
+        /// unit stay and stay.
         /// </summary>
-        private BillingRecord[] pageRecords;
+        private BillingRecord[] traRecords;
 
-        private SummaryRecord[] itemRecords;
+        private SummaryRecord[] anoRecords;
 
-        private DiagnosisRecord[] orderLines;
+        private DiagnosisRecord[] rapssRecords;
 
-        private EpisodeRecord[] shipmentItems;
+        private EpisodeRecord[] episodeRecords;
 
-        private UnitStayRecord[] stockEntries;
+        private UnitStayRecord[] unitStayRecords;
 
-        private StayRecord[] productRows;
+        private StayRecord[] stayRecords;
 
         /// <summary>
         /// Result lines built from the loaded record sets for the export.
         /// </summary>
-        private System.Collections.Generic.List<HeaderRecord> invoiceLines;
+        private System.Collections.Generic.List<HeaderRecord> errorSegments;
 
         /// <summary>
         /// Delegates the checks cache on first use, grouped by type.
