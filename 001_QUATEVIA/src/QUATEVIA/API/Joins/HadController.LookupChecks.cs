@@ -28,12 +28,12 @@ namespace QUATEVIA.API.Joins
 				SupplementRecord[] g = supplementRecords;
 				// Delegates are cached in fields on first use so later calls reuse the same
 				// instances.
-				Func<ExtensionRecord, int> k = OrderKeySelector14 ?? (OrderKeySelector14 = ReadRecordCode);
-				Func<SupplementRecord, int> o = ReportKeySelector12 ?? (ReportKeySelector12 = ReadReferenceCode);
-				Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> fst = OrderReportJoinSelector12 ?? (OrderReportJoinSelector12 = CreateRecordPairForCheck);
+				Func<ExtensionRecord, int> k = readRecordCode ?? (readRecordCode = ReadRecordCode);
+				Func<SupplementRecord, int> o = readReferenceCode ?? (readReferenceCode = ReadReferenceCode);
+				Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> fst = createRecordPairForCheck ?? (createRecordPairForCheck = CreateRecordPairForCheck);
 				IEnumerable<JoinedPair<ExtensionRecord, SupplementRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> func = OrderReportFilter12 ?? (OrderReportFilter12 = HasOpenStatusMismatch);
-				Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> selector = OrderReportInvoiceSelector12 ?? (OrderReportInvoiceSelector12 = BuildResultDelta);
+				Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> func = hasOpenStatusMismatch ?? (hasOpenStatusMismatch = HasOpenStatusMismatch);
+				Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> selector = buildResultDelta ?? (buildResultDelta = BuildResultDelta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				// AddRange enumerates the query at once, so results reflect the arrays as they are
 				// at this call.
@@ -55,12 +55,12 @@ namespace QUATEVIA.API.Joins
 			{
 				ExtensionRecord[] b = mainRecords;
 				TransferRecord[] g = transferRecords;
-				Func<ExtensionRecord, int> k = OrderKeySelector15 ?? (OrderKeySelector15 = ReadRecordSlot);
-				Func<TransferRecord, int> o = FormKeySelector1 ?? (FormKeySelector1 = ReadTargetSlot);
-				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector1 ?? (OrderFormJoinSelector1 = CreateRecordTargetPair);
+				Func<ExtensionRecord, int> k = readRecordSlot ?? (readRecordSlot = ReadRecordSlot);
+				Func<TransferRecord, int> o = readTargetSlot ?? (readTargetSlot = ReadTargetSlot);
+				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = createRecordTargetPair ?? (createRecordTargetPair = CreateRecordTargetPair);
 				IEnumerable<JoinedPair<ExtensionRecord, TransferRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter1 ?? (OrderFormFilter1 = HasClosingDateMismatch);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector1 ?? (OrderFormInvoiceSelector1 = BuildResultEpsilon);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = hasClosingDateMismatch ?? (hasClosingDateMismatch = HasClosingDateMismatch);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = buildResultEpsilon ?? (buildResultEpsilon = BuildResultEpsilon);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				errorSegments.AddRange(collection);
 			}
@@ -207,12 +207,12 @@ namespace QUATEVIA.API.Joins
 			{
 				ExtensionRecord[] b = mainRecords;
 				SupplementRecord[] g = supplementRecords;
-				Func<ExtensionRecord, int> k = OrderKeySelector16 ?? (OrderKeySelector16 = ReadRecordSerial);
-				Func<SupplementRecord, int> o = ReportKeySelector13 ?? (ReportKeySelector13 = ReadReferenceSerial);
-				Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> fst = OrderReportJoinSelector13 ?? (OrderReportJoinSelector13 = CreateRecordReferencePair);
+				Func<ExtensionRecord, int> k = readRecordSerial ?? (readRecordSerial = ReadRecordSerial);
+				Func<SupplementRecord, int> o = readReferenceSerial ?? (readReferenceSerial = ReadReferenceSerial);
+				Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> fst = createRecordReferencePair ?? (createRecordReferencePair = CreateRecordReferencePair);
 				IEnumerable<JoinedPair<ExtensionRecord, SupplementRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> func = OrderReportFilter13 ?? (OrderReportFilter13 = HasBlankComment);
-				Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> selector = OrderReportInvoiceSelector13 ?? (OrderReportInvoiceSelector13 = BuildResultZeta);
+				Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> func = hasBlankComment ?? (hasBlankComment = HasBlankComment);
+				Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> selector = buildResultZeta ?? (buildResultZeta = BuildResultZeta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				errorSegments.AddRange(collection);
 			}
@@ -232,12 +232,12 @@ namespace QUATEVIA.API.Joins
 			{
 				ExtensionRecord[] b = mainRecords;
 				TransferRecord[] g = transferRecords;
-				Func<ExtensionRecord, int> k = OrderKeySelector17 ?? (OrderKeySelector17 = ReadRecordAmount);
-				Func<TransferRecord, int> o = FormKeySelector2 ?? (FormKeySelector2 = ReadTargetAmount);
-				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector2 ?? (OrderFormJoinSelector2 = CreateTargetPairFromRecord);
+				Func<ExtensionRecord, int> k = readRecordAmount ?? (readRecordAmount = ReadRecordAmount);
+				Func<TransferRecord, int> o = readTargetAmount ?? (readTargetAmount = ReadTargetAmount);
+				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = createTargetPairFromRecord ?? (createTargetPairFromRecord = CreateTargetPairFromRecord);
 				IEnumerable<JoinedPair<ExtensionRecord, TransferRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter2 ?? (OrderFormFilter2 = HasLinkedTarget);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector2 ?? (OrderFormInvoiceSelector2 = BuildResultEta);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = hasLinkedTarget ?? (hasLinkedTarget = HasLinkedTarget);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = buildResultEta ?? (buildResultEta = BuildResultEta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				errorSegments.AddRange(collection);
 			}
@@ -257,12 +257,12 @@ namespace QUATEVIA.API.Joins
 			{
 				ExtensionRecord[] b = mainRecords;
 				TransferRecord[] g = transferRecords;
-				Func<ExtensionRecord, int> k = OrderKeySelector18 ?? (OrderKeySelector18 = ReadRecordCount);
-				Func<TransferRecord, int> o = FormKeySelector3 ?? (FormKeySelector3 = ReadTargetCount);
-				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = OrderFormJoinSelector3 ?? (OrderFormJoinSelector3 = CreateTargetPairForLink);
+				Func<ExtensionRecord, int> k = readRecordCount ?? (readRecordCount = ReadRecordCount);
+				Func<TransferRecord, int> o = readTargetCount ?? (readTargetCount = ReadTargetCount);
+				Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> fst = createTargetPairForLink ?? (createTargetPairForLink = CreateTargetPairForLink);
 				IEnumerable<JoinedPair<ExtensionRecord, TransferRecord>> source = Enumerable.Join(b, g, k, o, fst);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = OrderFormFilter3 ?? (OrderFormFilter3 = HasActiveTargetLink);
-				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = OrderFormInvoiceSelector3 ?? (OrderFormInvoiceSelector3 = BuildResultTheta);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> func = hasActiveTargetLink ?? (hasActiveTargetLink = HasActiveTargetLink);
+				Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> selector = buildResultTheta ?? (buildResultTheta = BuildResultTheta);
 				IEnumerable<ActRecord> collection = Enumerable.Select(source.Where(func), selector);
 				errorSegments.AddRange(collection);
 			}

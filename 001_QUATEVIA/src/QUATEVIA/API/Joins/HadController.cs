@@ -36,14 +36,14 @@ namespace QUATEVIA.API.Joins
         /// <summary>
         /// Delegates the lookup checks cache on first use, grouped by type.
         /// </summary>
-        private Func<ExtensionRecord, int> OrderKeySelector14, OrderKeySelector15, OrderKeySelector16, OrderKeySelector17, OrderKeySelector18;
-        private Func<SupplementRecord, int> ReportKeySelector12, ReportKeySelector13;
-        private Func<TransferRecord, int> FormKeySelector1, FormKeySelector2, FormKeySelector3;
-        private Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> OrderReportJoinSelector12, OrderReportJoinSelector13;
-        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> OrderReportFilter12, OrderReportFilter13;
-        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> OrderReportInvoiceSelector12, OrderReportInvoiceSelector13;
-        private Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> OrderFormJoinSelector1, OrderFormJoinSelector2, OrderFormJoinSelector3;
-        private Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> OrderFormFilter1, OrderFormFilter2, OrderFormFilter3;
-        private Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> OrderFormInvoiceSelector1, OrderFormInvoiceSelector2, OrderFormInvoiceSelector3;
+        private Func<ExtensionRecord, int> readRecordCode, readRecordSlot, readRecordSerial, readRecordAmount, readRecordCount;
+        private Func<SupplementRecord, int> readReferenceCode, readReferenceSerial;
+        private Func<TransferRecord, int> readTargetSlot, readTargetAmount, readTargetCount;
+        private Func<ExtensionRecord, SupplementRecord, JoinedPair<ExtensionRecord, SupplementRecord>> createRecordPairForCheck, createRecordReferencePair;
+        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, bool> hasOpenStatusMismatch, hasBlankComment;
+        private Func<JoinedPair<ExtensionRecord, SupplementRecord>, ActRecord> buildResultDelta, buildResultZeta;
+        private Func<ExtensionRecord, TransferRecord, JoinedPair<ExtensionRecord, TransferRecord>> createRecordTargetPair, createTargetPairFromRecord, createTargetPairForLink;
+        private Func<JoinedPair<ExtensionRecord, TransferRecord>, bool> hasClosingDateMismatch, hasLinkedTarget, hasActiveTargetLink;
+        private Func<JoinedPair<ExtensionRecord, TransferRecord>, ActRecord> buildResultEpsilon, buildResultEta, buildResultTheta;
     }
 }
