@@ -60,7 +60,7 @@ namespace Dossiers
 				int combined = -1;
 				try
 				{
-					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(16), (object)line.Substring(25, 4).Trim().PadLeft(4, '0'), (object)line.Substring(29, 4).Trim().PadLeft(4, '0')));
+					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(16), line.Substring(25, 4).Trim().PadLeft(4, '0'), line.Substring(29, 4).Trim().PadLeft(4, '0')));
 				}
 				catch
 				{

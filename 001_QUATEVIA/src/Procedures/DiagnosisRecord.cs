@@ -36,7 +36,7 @@ namespace Procedures
 				int combined = -1;
 				try
 				{
-					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(0), (object)line.Substring(62, 4).Trim().PadLeft(4, '0'), (object)line.Substring(114, 4).Trim().PadLeft(4, '0')));
+					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(0), line.Substring(62, 4).Trim().PadLeft(4, '0'), line.Substring(114, 4).Trim().PadLeft(4, '0')));
 				}
 				catch
 				{

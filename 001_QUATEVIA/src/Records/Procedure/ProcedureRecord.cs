@@ -37,7 +37,7 @@ namespace Records.Procedure
 				int combined = -1;
 				try
 				{
-					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(40), (object)line.Substring(69, 4).Trim().PadLeft(4, '0'), (object)line.Substring(119, 4).Trim().PadLeft(4, '0')));
+					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(40), line.Substring(69, 4).Trim().PadLeft(4, '0'), line.Substring(119, 4).Trim().PadLeft(4, '0')));
 				}
 				catch
 				{

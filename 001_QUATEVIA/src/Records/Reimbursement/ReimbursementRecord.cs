@@ -65,7 +65,7 @@ namespace Records.Reimbursement
 				int combined = -1;
 				try
 				{
-					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(56), (object)line.Substring(28, 4).Trim().PadLeft(4, '0'), (object)line.Substring(32, 4).Trim().PadLeft(4, '0')));
+					combined = Convert.ToInt32(string.Format(CodeMapper.NTJjhhbc7(56), line.Substring(28, 4).Trim().PadLeft(4, '0'), line.Substring(32, 4).Trim().PadLeft(4, '0')));
 				}
 				catch
 				{
