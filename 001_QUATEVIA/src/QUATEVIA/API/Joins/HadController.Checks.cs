@@ -27,9 +27,9 @@ namespace QUATEVIA.API.Joins
                 // OfType keeps only lines parsed into the expected record type and drops null
                 // results, so unparsable lines vanish silently. Encoding.Default is the machine's
                 // ANSI code page.
-                if (traRecords == null) { traRecords = File.ReadAllLines(TraFile, Encoding.Default).Select(data => ParseMode(data)).OfType<ReimbursementRecord>().ToArray(); }
-                if (anoRecords == null) { anoRecords = File.ReadAllLines(AnoFile, Encoding.Default).Select(data => ParseUnit(data)).OfType<SummaryRecord>().ToArray(); }
-                if (rapssRecords == null) { rapssRecords = File.ReadAllLines(RapssFile, Encoding.Default).Select(data => ParseCategory(data)).OfType<ProcedureRecord>().ToArray(); }
+                if (traRecords == null) { traRecords = File.ReadAllLines(TraFile, Encoding.Default).Select(data => ParseTraLine(data)).OfType<ReimbursementRecord>().ToArray(); }
+                if (anoRecords == null) { anoRecords = File.ReadAllLines(AnoFile, Encoding.Default).Select(data => ParseAnoLine(data)).OfType<SummaryRecord>().ToArray(); }
+                if (rapssRecords == null) { rapssRecords = File.ReadAllLines(RapssFile, Encoding.Default).Select(data => ParseRapssLine(data)).OfType<ProcedureRecord>().ToArray(); }
                 if (supplementRecords == null) { BuildRecords(); }
                 if (transferRecords == null) { BuildSecondaryRecords(); }
                 if (mainRecords == null) { LoadOrderedRows(); }
@@ -71,29 +71,29 @@ namespace QUATEVIA.API.Joins
             {
                 // Each builder appends to errorSegments, so this call order is the order of the final
                 // entries.
-                AppendMatchedEntriesFirst();
-                AppendMatchedEntriesSecond();
-                AppendMatchedEntriesThird();
-                AppendMatchedEntriesFourth();
-                CollectPairs1();
-                CollectPairs2();
-                CollectPairs3();
+                AppendStartUnitChanges();
+                AppendEndUnitChanges();
+                AppendSlotCodeChanges();
+                AppendTargetCodeChanges();
+                CollectOriginCodeChanges();
+                CollectEndDateChanges();
+                CollectDestinationChanges();
                 BuildGroupedRows();
-                CollectPairs4();
-                CollectPairs5();
-                CollectPairs7();
+                CollectDoubledStayUnits();
+                CollectUnsettledDates();
+                CollectPeriodYearMatches();
                 CollectPrimaryLookupIssues();
                 AppendFilteredSourceItems();
                 CollectSecondaryLookupMatches();
                 CollectSecondaryLookupGaps();
-                BuildFirstJoinRows();
-                BuildSecondJoinRows();
+                BuildOwnerChangeRows();
+                BuildPendingMatchRows();
 
-                BuildThirdJoinRows();
-                BuildFourthJoinRows();
+                BuildPendingStatusRows();
+                BuildEntityStatusRows();
                 CollectSecondaryLookupIssues();
                 AppendAlternateFilteredItems();
-                CollectPairs6();
+                CollectMatchingCloseDates();
                 FlagDateBoundaryIssues();
                 CollectPrimaryLookupMismatches();
             }
@@ -140,7 +140,7 @@ namespace QUATEVIA.API.Joins
             #endregion
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendMatchedEntriesFirst()
+        private void AppendStartUnitChanges()
         {
             #region Body
             try
@@ -162,7 +162,7 @@ namespace QUATEVIA.API.Joins
             #endregion
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendMatchedEntriesSecond()
+        private void AppendEndUnitChanges()
         {
             #region Body
             try
@@ -182,7 +182,7 @@ namespace QUATEVIA.API.Joins
             #endregion
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendMatchedEntriesThird()
+        private void AppendSlotCodeChanges()
         {
             #region Body
             try
@@ -201,7 +201,7 @@ namespace QUATEVIA.API.Joins
             #endregion
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendMatchedEntriesFourth()
+        private void AppendTargetCodeChanges()
         {
             #region Body
             try

@@ -12,7 +12,7 @@ namespace QUATEVIA.API.Joins
     public partial class HadController : IHadController
     {
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static ReimbursementRecord ParseMode(string text)
+        private static ReimbursementRecord ParseTraLine(string text)
         {
             // Thin wrapper; any parsing rules and failure behaviour are those of
             // ReimbursementRecord.Parse.
@@ -20,7 +20,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static SummaryRecord ParseUnit(string text)
+        private static SummaryRecord ParseAnoLine(string text)
         {
             // Thin wrapper; any parsing rules and failure behaviour are those of
             // SummaryRecord.Parse.
@@ -28,7 +28,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static ProcedureRecord ParseCategory(string text)
+        private static ProcedureRecord ParseRapssLine(string text)
         {
             // Thin wrapper; any parsing rules and failure behaviour are those of
             // ProcedureRecord.Parse.

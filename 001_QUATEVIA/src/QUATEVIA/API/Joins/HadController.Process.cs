@@ -7,7 +7,7 @@ namespace QUATEVIA.API.Joins
 	public partial class HadController : IHadController
 	{
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void BuildFirstJoinRows()
+		private void BuildOwnerChangeRows()
 		{
 			try
 			{
@@ -20,7 +20,7 @@ namespace QUATEVIA.API.Joins
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void BuildSecondJoinRows()
+		private void BuildPendingMatchRows()
 		{
 			try
 			{
@@ -32,7 +32,7 @@ namespace QUATEVIA.API.Joins
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void BuildThirdJoinRows()
+		private void BuildPendingStatusRows()
 		{
 			try
 			{
@@ -44,7 +44,7 @@ namespace QUATEVIA.API.Joins
 			}
 		}
 		[MethodImpl(MethodImplOptions.NoInlining)]
-		private void BuildFourthJoinRows()
+		private void BuildEntityStatusRows()
 		{
 			try
 			{

@@ -13,7 +13,7 @@ namespace QUATEVIA.API.Joins
         /// Kept out of line so that each check shows as its own frame in a stack trace.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs1()
+        private void CollectOriginCodeChanges()
         {
             try
             {
@@ -35,7 +35,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs2()
+        private void CollectEndDateChanges()
         {
             try
             {
@@ -54,7 +54,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs3()
+        private void CollectDestinationChanges()
         {
             try
             {
@@ -71,7 +71,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs4()
+        private void CollectDoubledStayUnits()
         {
             try
             {
@@ -88,7 +88,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs5()
+        private void CollectUnsettledDates()
         {
             try
             {
@@ -105,7 +105,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs6()
+        private void CollectMatchingCloseDates()
         {
             try
             {
@@ -124,7 +124,7 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private void CollectPairs7()
+        private void CollectPeriodYearMatches()
         {
             try
             {

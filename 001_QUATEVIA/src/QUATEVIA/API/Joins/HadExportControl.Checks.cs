@@ -15,7 +15,7 @@ namespace QUATEVIA.API.Joins
 	    /// Pairs each stay row with every unit stay record that has an equal key. A row with no matching
 	    /// entry yields nothing, and a row matching several entries yields several pairs.
 	    /// </summary>
-	    private void AddPeriodMatches()
+	    private void AddSameDayTransfers()
 	    {
 		    try
 		    {
@@ -88,7 +88,7 @@ namespace QUATEVIA.API.Joins
 		    catch { throw; }
 	    }
 
-	    private void AddSessionMatches()
+	    private void AddCompletedDateMatches()
 	    {
 		    try
 		    {
@@ -122,7 +122,7 @@ namespace QUATEVIA.API.Joins
 		    catch { throw; }
 	    }
 
-	    private void AddRoomMatches()
+	    private void AddBlankLabelsOnDate()
 	    {
 		    try
 		    {
@@ -248,7 +248,7 @@ namespace QUATEVIA.API.Joins
 		    catch { throw; }
 	    }
 
-	    private void AddTeacherMatches()
+	    private void AddStartDateMismatches()
 	    {
 		    try
 		    {
@@ -286,7 +286,7 @@ namespace QUATEVIA.API.Joins
 	    /// Same join pattern as the unit stay checks, but against the episode records in episodeRecords.
 	    /// Stay rows whose key matches no episode are not reported here.
 	    /// </summary>
-	    private void AddSlotMatches()
+	    private void AddAdmissionMismatches()
 	    {
 		    try
 		    {
@@ -322,9 +322,9 @@ namespace QUATEVIA.API.Joins
 
 	    /// <summary>
 	    /// Second episode join with its own key, filter and projection. A row can therefore be
-	    /// reported both here and by AddSlotMatches.
+	    /// reported both here and by AddAdmissionMismatches.
 	    /// </summary>
-	    private void AddSlotFilterIssues()
+	    private void AddDischargeMismatches()
 	    {
 		    try
 		    {

@@ -213,48 +213,48 @@ namespace QUATEVIA.API.Joins
             {
                 AddProgramDifferences();
 
-                AppendJoinedRowsFirst();
-                AppendJoinedRowsSecond();
-                AppendJoinedRowsThird();
+                AppendUnitDifferences();
+                AppendPrimaryKeyChanges();
+                AppendSecondaryKeyChanges();
 
-                AppendJoinedRowsFourth();
+                AppendTertiaryCodeChanges();
 
-                AppendJoinedRowsFifth();
+                AppendEndDateChanges();
 
-                AppendJoinedRowsSixth();
+                AppendDestinationChanges();
 
                 AddGroupCountIssues();
 
-                AddTeacherMatches();
+                AddStartDateMismatches();
 
-                AppendJoinedRowsSeventh();
+                AppendPendingOpenDates();
 
-                AddPeriodMatches();
-                AddSessionMatches();
+                AddSameDayTransfers();
+                AddCompletedDateMatches();
 
                 AddExitsAfterPeriod();
 
                 AddDischargesAfterPeriod();
 
-                AppendJoinedRowsEighth();
+                AppendActiveDateMatches();
 
-                AddSlotMatches();
+                AddAdmissionMismatches();
 
-                AddSlotFilterIssues();
+                AddDischargeMismatches();
 
-                AddRowsFromJoin1();
+                AddOriginMismatches();
 
-                AddRowsFromJoin2();
+                AddDestinationMismatches();
 
-                AddRowsFromJoin3();
+                AddUnitMismatches();
 
-                AddRowsFromJoin4();
+                AddModeMismatches();
 
-                AddRowsFromJoin5();
+                AddActStartMismatches();
 
                 AddScheduleGapIssues();
 
-                AddRoomMatches();
+                AddBlankLabelsOnDate();
             }
             catch
             {

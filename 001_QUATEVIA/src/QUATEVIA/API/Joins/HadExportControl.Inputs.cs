@@ -130,17 +130,17 @@ namespace QUATEVIA.API.Joins
                     string[] t_tra = File.ReadAllLines(TraFile, Encoding.Default);
                     // OfType drops null parser results along with any other type, so unparsed
                     // lines are skipped.
-                    traRecords = t_tra.Select(ParseMovement).OfType<BillingRecord>().ToArray();
+                    traRecords = t_tra.Select(ParseTraLine).OfType<BillingRecord>().ToArray();
                 }
                 if (anoRecords == null)
                 {
                     string[] t_ano = File.ReadAllLines(AnoFile, Encoding.Default);
-                    anoRecords = t_ano.Select(ParseTransfer).OfType<SummaryRecord>().ToArray();
+                    anoRecords = t_ano.Select(ParseAnoLine).OfType<SummaryRecord>().ToArray();
                 }
                 if (rapssRecords == null)
                 {
                     string[] t_et = File.ReadAllLines(RapssFile, Encoding.Default);
-                    rapssRecords = t_et.Select(ParseStayLine).OfType<DiagnosisRecord>().ToArray();
+                    rapssRecords = t_et.Select(ParseRapssLine).OfType<DiagnosisRecord>().ToArray();
                 }
                 if (unitStayRecords == null)
                 {

@@ -9,7 +9,7 @@ namespace QUATEVIA.API.Joins
         /// Kept out of inlining so each join step stays its own frame in stack traces.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsFirst()
+        private void AppendUnitDifferences()
         {
         	// The bare rethrow passes any exception from the join, filter or builders to the
         	// caller with its original stack.
@@ -30,7 +30,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsSecond()
+        private void AppendPrimaryKeyChanges()
         {
         	try {
             var c = stayRecords;
@@ -45,7 +45,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsThird()
+        private void AppendSecondaryKeyChanges()
         {
         	try {
             var c = stayRecords;
@@ -58,7 +58,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsFourth()
+        private void AppendTertiaryCodeChanges()
         {
         	try {
             var c = stayRecords;
@@ -71,7 +71,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsFifth()
+        private void AppendEndDateChanges()
         {
         	try {
             var c = stayRecords;
@@ -84,7 +84,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsSixth()
+        private void AppendDestinationChanges()
         {
         	try {
             var c = stayRecords;
@@ -97,7 +97,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsSeventh()
+        private void AppendPendingOpenDates()
         {
         	try {
             var c = stayRecords;
@@ -110,7 +110,7 @@ namespace QUATEVIA.API.Joins
             } catch { throw; }
         }
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
-        private void AppendJoinedRowsEighth()
+        private void AppendActiveDateMatches()
         {
         	try {
             var c = stayRecords;

@@ -21,7 +21,7 @@ namespace QUATEVIA.API.Joins {
 			/// rows again, so calling it twice duplicates output.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void AddRowsFromJoin1() {
+			private void AddOriginMismatches() {
 			try{
 				// Each delegate field is filled from its method group only while null, so later
 				// calls reuse the cached delegate instead of allocating a new one.
@@ -56,11 +56,11 @@ namespace QUATEVIA.API.Joins {
 			}
         
 			/// <summary>
-			/// Same steps as AddRowsFromJoin1, using the fourth set of key, pair, filter and
+			/// Same steps as AddOriginMismatches, using the fourth set of key, pair, filter and
 			/// projection delegates.
 			/// </summary>
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void AddRowsFromJoin2() {
+			private void AddDestinationMismatches() {
 			try{
 				if (productRowShipmentMax == null) {
 					productRowShipmentMax = StayKeyForDestination;
@@ -88,7 +88,7 @@ namespace QUATEVIA.API.Joins {
 			}
         
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void AddRowsFromJoin3() {
+			private void AddUnitMismatches() {
 			try{
 				if (productRowShipmentMin == null) {
 					productRowShipmentMin = StayKeyForUnit;
@@ -116,7 +116,7 @@ namespace QUATEVIA.API.Joins {
 			}
         
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void AddRowsFromJoin4() {
+			private void AddModeMismatches() {
 			try{
 				if (productRowShipmentAverage == null) {
 					productRowShipmentAverage = StayKeyForMode;
@@ -144,7 +144,7 @@ namespace QUATEVIA.API.Joins {
 			}
         
 			[MethodImpl(MethodImplOptions.NoInlining)]
-			private void AddRowsFromJoin5() {
+			private void AddActStartMismatches() {
 			try{
 				if (productRowShipmentSeven == null) {
 					productRowShipmentSeven = StayKeyForActStart;

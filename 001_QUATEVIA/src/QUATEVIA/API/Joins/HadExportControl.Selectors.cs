@@ -163,19 +163,19 @@ namespace QUATEVIA.API.Joins
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Dossiers.BillingRecord ParseMovement(string line)
+        private static Dossiers.BillingRecord ParseTraLine(string line)
         {
             return Dossiers.BillingRecord.Parse(line);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Movements.SummaryRecord ParseTransfer(string line)
+        private static Movements.SummaryRecord ParseAnoLine(string line)
         {
             return Movements.SummaryRecord.Parse(line);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static Procedures.DiagnosisRecord ParseStayLine(string line)
+        private static Procedures.DiagnosisRecord ParseRapssLine(string line)
         {
             return Procedures.DiagnosisRecord.Parse(line);
         }
