@@ -84,7 +84,7 @@ namespace QUATEVIA.API.Joins
                 .Select(pair => ToSummary(pair));
             ProcedureRecord[] entries = rapssRecords;
             var records = summaries
-                .Join(entries, summary => ReadSummaryId(summary), entry => ReadEntryBd(entry),
+                .Join(entries, summary => ReadSummaryId(summary), entry => ReadEntrySequence(entry),
                     (summary, entry) => PairWithEntry(summary, entry))
                 .Where(pair => IsSequenceOfSub(pair))
                 .Select(pair => BuildSequenceRecord(pair));
@@ -101,13 +101,13 @@ namespace QUATEVIA.API.Joins
                 .Select(group => BuildCodeGroup(group));
             ProcedureRecord[] allEntries = rapssRecords;
             var flatRecords = allEntries
-                .Join(codeGroups, entry => ReadEntryBdKey(entry), codeGroup => ReadNameGroupEnt(codeGroup),
+                .Join(codeGroups, entry => ReadEntrySequenceKey(entry), codeGroup => ReadNameGroupEnt(codeGroup),
                     (entry, codeGroup) => PairWithNameGroup(entry, codeGroup))
                 .Where(pair => IsNameGroupMatch(pair))
                 .Select(pair => ToFlatRecord(pair));
             ReimbursementRecord[] allItems = traRecords;
             var results = flatRecords
-                .Join(allItems, flat => ReadFlatEnt(flat), item => ReadFirstAdSp(item),
+                .Join(allItems, flat => ReadFlatEnt(flat), item => ReadItemAmount(item),
                     (flat, item) => PairWithFlat(flat, item))
                 .Where(pair => IsFlatSousSeqMatch(pair))
                 .Select(pair => BuildResultRecord(pair));
@@ -121,20 +121,20 @@ namespace QUATEVIA.API.Joins
             ProcedureRecord[] allEntries = rapssRecords;
 
             var combined = allItems
-                .Join(allEntries, item => ReadAdSpKey(item), entry => ReadBd(entry),
-                    (item, entry) => PairWithK(item, entry))
-                .Where(pair => IsVnSjMatch(pair))
+                .Join(allEntries, item => ReadAmountKey(item), entry => ReadProcedureSequence(entry),
+                    (item, entry) => PairWithProcedure(item, entry))
+                .Where(pair => IsTotalSeverityMatch(pair))
                 .Select(pair => BuildCombinedRecord(pair));
 
             SummaryRecord[] summaries = anoRecords;
             var outputs = combined
-                .Join(summaries, record => ReadCombinedEnt(record), summary => ReadSummaryAo(summary),
+                .Join(summaries, record => ReadCombinedEnt(record), summary => ReadSummarySequence(summary),
                     (record, summary) => BuildOutputRecord(record, summary));
 
-            // OrderBy is stable, so rows with equal K85 and AdSp keep their join order.
+            // OrderBy is stable, so rows with equal Sequence and Amount keep their join order.
             mainRecords = outputs
-                .OrderBy(output => ReadOutputK85(output))
-                .ThenBy(output => ReadOutputAdSp(output))
+                .OrderBy(output => ReadOutputSequence(output))
+                .ThenBy(output => ReadOutputAmount(output))
                 .ToArray();
         }
 

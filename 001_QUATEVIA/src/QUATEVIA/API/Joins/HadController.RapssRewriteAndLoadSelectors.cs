@@ -121,7 +121,7 @@ namespace QUATEVIA.API.Joins
 
         /// <summary>
         /// Amount is the key shared by every join on reimbursement records. ReadGroupKey,
-        /// ReadFirstAdSp and ReadAdSpKey read the same member.
+        /// ReadItemAmount and ReadAmountKey read the same member.
         /// </summary>
         private static int ReadPrimaryKey(ReimbursementRecord record)
         {
@@ -171,7 +171,7 @@ namespace QUATEVIA.API.Joins
             return record.NO_SEQ_ENT;
         }
 
-        private static int ReadEntryBd(ProcedureRecord record)
+        private static int ReadEntrySequence(ProcedureRecord record)
         {
             return record.Sequence;
         }
@@ -223,10 +223,10 @@ namespace QUATEVIA.API.Joins
             string noSeq = group.Key.NO_SEQ;
             // Max over strings uses the default string comparer, so the largest Modifier is chosen
             // by culture-sensitive comparison, not by numeric value.
-            return new CodeGroup<int, string, string>(noSeqEnt, noSeq, group.Max<ProcedureRecord, string>(ReadKjl3Key));
+            return new CodeGroup<int, string, string>(noSeqEnt, noSeq, group.Max<ProcedureRecord, string>(ReadModifierKey));
         }
 
-        private static int ReadEntryBdKey(ProcedureRecord record)
+        private static int ReadEntrySequenceKey(ProcedureRecord record)
         {
             return record.Sequence;
         }
@@ -259,7 +259,7 @@ namespace QUATEVIA.API.Joins
             return record.NO_SEQ_ENT;
         }
 
-        private static int ReadFirstAdSp(ReimbursementRecord record)
+        private static int ReadItemAmount(ReimbursementRecord record)
         {
             return record.Amount;
         }
@@ -293,27 +293,27 @@ namespace QUATEVIA.API.Joins
             return record;
         }
 
-        private static string ReadKjl3Key(ProcedureRecord record)
+        private static string ReadModifierKey(ProcedureRecord record)
         {
             return record.Modifier;
         }
 
-        private static int ReadAdSpKey(ReimbursementRecord record)
+        private static int ReadAmountKey(ReimbursementRecord record)
         {
             return record.Amount;
         }
 
-        private static int ReadBd(ProcedureRecord record)
+        private static int ReadProcedureSequence(ProcedureRecord record)
         {
             return record.Sequence;
         }
 
-        private static JoinedPair<ReimbursementRecord, ProcedureRecord> PairWithK(ReimbursementRecord a, ProcedureRecord b)
+        private static JoinedPair<ReimbursementRecord, ProcedureRecord> PairWithProcedure(ReimbursementRecord a, ProcedureRecord b)
         {
             return new JoinedPair<ReimbursementRecord, ProcedureRecord>(a, b);
         }
 
-        private static bool IsVnSjMatch(JoinedPair<ReimbursementRecord, ProcedureRecord> pair)
+        private static bool IsTotalSeverityMatch(JoinedPair<ReimbursementRecord, ProcedureRecord> pair)
         {
             // The join pairs records on entry number, and this keeps only pairs where Total equals
             // the procedure's Severity.
@@ -336,7 +336,7 @@ namespace QUATEVIA.API.Joins
             return record.NO_SEQ_ENT;
         }
 
-        private static int ReadSummaryAo(SummaryRecord record)
+        private static int ReadSummarySequence(SummaryRecord record)
         {
             return record.Sequence;
         }
@@ -379,12 +379,12 @@ namespace QUATEVIA.API.Joins
             return record;
         }
 
-        private static int ReadOutputK85(ExtensionRecord record)
+        private static int ReadOutputSequence(ExtensionRecord record)
         {
             return record.Sequence;
         }
 
-        private static int ReadOutputAdSp(ExtensionRecord record)
+        private static int ReadOutputAmount(ExtensionRecord record)
         {
             return record.Amount;
         }
